@@ -6,6 +6,7 @@ namespace game
 {
 public enum LEVEL_MUSIC_TYPE
 {
+	NONE,
 	LEVEL_COMMON,
 	LEVEL_TIME_COUNTING,
 	LEVEL_COLLECT,

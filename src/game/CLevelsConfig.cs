@@ -24,6 +24,7 @@ public class CLevelsConfig : MonoBehaviour
 		}
 		Instance = this;
 		DontDestroyOnLoad(gameObject);
+		addAll();
 	}
 
 	void addAll()

@@ -36,6 +36,8 @@ namespace game
 
 
 		private List<ResourceList> upgrade_price;
+		[SerializeField] private List<WorkerPrice> worker_prices = new List<WorkerPrice>();
+		[System.Serializable] public class WorkerPrice { public int[] base_resources; }
 
 		private List<CWorker> workers = new List<CWorker>(10);
 	
@@ -91,6 +93,8 @@ namespace game
 		public void LevelStart()
 		{			
 			upgrade_price = new List<ResourceList>();		
+			foreach (WorkerPrice price in worker_prices)
+				upgrade_price.Add(new ResourceList(price.base_resources));
 			Vector3 pos = transform.position;
 			GameObject go = CommonIncludes.getChildGameObject(gameObject, "waypoint");
 			if (go)

@@ -338,7 +338,7 @@ public class CUniversalObject : MonoBehaviour
 
 	//объект начали обрабатывать
 	//аргамент - прибыл уже рабочий для работы с объектом.
-	public void startWorking(CWorker _worker) {
+	public void startWorking(CWorker _worker = null) {
 		// сохранить прибывшего рабочего в массив
 		Stage current_stage = config.getCurrentStage();
 		NextStage = config.current_stage + 1;
@@ -435,7 +435,7 @@ public class CUniversalObject : MonoBehaviour
 		finishWorking(null);
 	}
 	// закончить работу над обектом
-	public void finishWorking(CWorker worker) {
+	public void finishWorking(CWorker worker = null) {
 		if (config.current_stage < 0)
 			return;//если нет работы
 		// получить теккущий этап
