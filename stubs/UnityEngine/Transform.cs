@@ -59,7 +59,6 @@ namespace UnityEngine
 			GameObject oldRoot = gameObject.Root;
 			bool wasActive = gameObject.activeInHierarchy;
 			if (parentTransform != null) parentTransform.children.Remove(this);
-			else Host.Unroot(gameObject);
 			parentTransform = newParent;
 			if (newParent != null) newParent.children.Add(this);
 			else gameObject.place = oldRoot.place;

@@ -1,0 +1,96 @@
+// The start of the program: it does the engine's part. It registers the scenes, loads the main menu
+// and passes on the player's input, one command a line, until the input ends or the game quits.
+using System;
+using System.Globalization;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+namespace Example
+{
+	public static class Program
+	{
+		public static int Main()
+		{
+			Scenes.Register();
+			Host.Start(Scenes.MainMenu);
+			string line;
+			while (!Host.QuitRequested && (line = Console.ReadLine()) != null)
+				Console.Write(Run(line));
+			return 0;
+		}
+
+		/// One command; answers what it prints.
+		public static string Run(string line)
+		{
+			string[] words = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+			if (words.Length == 0) return string.Empty;
+			string argument = words.Length > 1 ? words[1] : string.Empty;
+			string rest = words.Length > 2 ? words[2] : string.Empty;
+			if (words[0] == "show") return Show();
+			if (words[0] == "step") { Host.Step(int.Parse(argument)); return string.Empty; }
+			if (words[0] == "load") { SceneManager.LoadScene(argument); Host.Step(); return string.Empty; }
+			if (words[0] == "key") { Host.Press(Enum.Parse<KeyCode>(argument)); Host.Step(); return string.Empty; }
+			GameObject target = Find(argument);
+			if (target == null) return "no object " + argument + "\n";
+			switch (words[0])
+			{
+				case "click": Host.Click(target, 0); break;
+				case "rclick": Host.Click(target, 1); break;
+				case "press":
+					Button button = target.GetComponent<Button>();
+					if (button == null || !button.IsActive() || !button.IsInteractable()) return argument + " is not an interactable button\n";
+					button.onClick.Invoke();
+					break;
+				case "toggle": target.GetComponent<Toggle>().isOn = !target.GetComponent<Toggle>().isOn; break;
+				case "slide": target.GetComponent<Slider>().value = float.Parse(rest, CultureInfo.InvariantCulture); break;
+				case "type": Host.TypeText(target.GetComponent<InputField>(), rest); break;
+				default: return "unknown command " + words[0] + "\n";
+			}
+			Host.Step();
+			return string.Empty;
+		}
+
+		/// An object by its path from a root ("Canvas/Panel/OK"), active or not.
+		public static GameObject Find(string path)
+		{
+			string[] parts = path.Split('/', 2);
+			foreach (GameObject root in Host.Roots().OrderBy(r => r.activeInHierarchy ? 0 : 1))
+			{
+				if (root.name != parts[0]) continue;
+				Transform found = parts.Length > 1 ? root.transform.Find(parts[1]) : root.transform;
+				if (found != null) return found.gameObject;
+			}
+			return null;
+		}
+
+		/// The screen: the active objects with their texts, images and states.
+		public static string Show()
+		{
+			StringBuilder sb = new StringBuilder("scene " + SceneManager.GetActiveScene().name + "\n");
+			foreach (GameObject root in Host.Roots()) Show(root, 0, sb);
+			return sb.ToString();
+		}
+
+		static void Show(GameObject g, int depth, StringBuilder sb)
+		{
+			if (!g.activeInHierarchy) return;
+			sb.Append(new string(' ', depth * 2)).Append(g.name);
+			foreach (Component c in g.GetComponents<Component>())
+			{
+				if (c is Text t && t.enabled) sb.Append(" \"").Append(t.text.Replace("\n", "\\n")).Append('"');
+				else if (c is Image i && i.enabled) sb.Append(" [").Append(i.sprite ? i.sprite.name : "-").Append(i.fillAmount < 1 ? " " + i.fillAmount.ToString("F2") : "").Append(']');
+				else if (c is SpriteRenderer s && s.enabled) sb.Append(" (").Append(s.sprite ? s.sprite.name : "-").Append(')');
+				else if (c is Button b) sb.Append(b.interactable ? " <button>" : " <button off>");
+				else if (c is Toggle o) sb.Append(o.isOn ? " [x]" : " [ ]");
+				else if (c is Slider l) sb.Append(" <").Append(l.value.ToString("F2", CultureInfo.InvariantCulture)).Append('>');
+				else if (c is InputField f) sb.Append(" {").Append(f.text).Append('}');
+				else if (c is AudioSource a && a.isPlaying) sb.Append(" ~").Append(a.clip.name);
+			}
+			sb.Append('\n');
+			foreach (Transform child in g.transform) Show(child.gameObject, depth + 1, sb);
+		}
+	}
+}
