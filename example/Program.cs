@@ -16,6 +16,7 @@ namespace Example
 		{
 			Scenes.Register();
 			Host.Start(Scenes.MainMenu);
+			Host.Step();
 			string line;
 			while (!Host.QuitRequested && (line = Console.ReadLine()) != null)
 				Console.Write(Run(line));
@@ -35,22 +36,29 @@ namespace Example
 			if (words[0] == "key") { Host.Press(Enum.Parse<KeyCode>(argument)); Host.Step(); return string.Empty; }
 			GameObject target = Find(argument);
 			if (target == null) return "no object " + argument + "\n";
-			switch (words[0])
+			try { if (!Act(words[0], target, rest)) return "unknown command " + words[0] + "\n"; }
+			catch (Exception e) { Debug.LogException(e); } // as Unity's event system logs a handler's exception
+			Host.Step();
+			return string.Empty;
+		}
+
+		static bool Act(string command, GameObject target, string rest)
+		{
+			switch (command)
 			{
 				case "click": Host.Click(target, 0); break;
 				case "rclick": Host.Click(target, 1); break;
 				case "press":
 					Button button = target.GetComponent<Button>();
-					if (button == null || !button.IsActive() || !button.IsInteractable()) return argument + " is not an interactable button\n";
-					button.onClick.Invoke();
+					if (button != null && button.IsActive() && button.IsInteractable()) button.onClick.Invoke();
+					else Console.Write(target.name + " is not an interactable button\n");
 					break;
 				case "toggle": target.GetComponent<Toggle>().isOn = !target.GetComponent<Toggle>().isOn; break;
 				case "slide": target.GetComponent<Slider>().value = float.Parse(rest, CultureInfo.InvariantCulture); break;
 				case "type": Host.TypeText(target.GetComponent<InputField>(), rest); break;
-				default: return "unknown command " + words[0] + "\n";
+				default: return false;
 			}
-			Host.Step();
-			return string.Empty;
+			return true;
 		}
 
 		/// An object by its path from a root ("Canvas/Panel/OK"), active or not.
@@ -81,7 +89,7 @@ namespace Example
 			foreach (Component c in g.GetComponents<Component>())
 			{
 				if (c is Text t && t.enabled) sb.Append(" \"").Append(t.text.Replace("\n", "\\n")).Append('"');
-				else if (c is Image i && i.enabled) sb.Append(" [").Append(i.sprite ? i.sprite.name : "-").Append(i.fillAmount < 1 ? " " + i.fillAmount.ToString("F2") : "").Append(']');
+				else if (c is Image i && i.enabled && i.sprite) sb.Append(" [").Append(i.sprite.name).Append(i.fillAmount < 1 ? " " + i.fillAmount.ToString("F2") : "").Append(']');
 				else if (c is SpriteRenderer s && s.enabled) sb.Append(" (").Append(s.sprite ? s.sprite.name : "-").Append(')');
 				else if (c is Button b) sb.Append(b.interactable ? " <button>" : " <button off>");
 				else if (c is Toggle o) sb.Append(o.isOn ? " [x]" : " [ ]");

@@ -65,13 +65,25 @@ namespace UnityEngine.UI
 	{
 		[Serializable] public class ToggleEvent : UnityEvent<bool> { }
 		public ToggleEvent onValueChanged = new ToggleEvent();
+		public ToggleGroup group;
 		[SerializeField] bool m_IsOn;
+		// turned on, it first turns the others of its group off
 		public bool isOn
 		{
 			get => m_IsOn;
-			set { if (m_IsOn == value) return; m_IsOn = value; onValueChanged.Invoke(value); }
+			set
+			{
+				if (m_IsOn == value) return;
+				m_IsOn = value;
+				if (value && group != null)
+					foreach (Toggle other in group.GetComponentsInChildren<Toggle>(true))
+						if (other != this && other.group == group) other.isOn = false;
+				onValueChanged.Invoke(value);
+			}
 		}
 	}
+
+	public class ToggleGroup : UIBehaviour { }
 
 	public class Slider : Selectable
 	{
