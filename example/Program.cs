@@ -20,6 +20,7 @@ namespace Example
 			string line;
 			while (!Host.QuitRequested && (line = Console.ReadLine()) != null)
 				Console.Write(Run(line));
+			Host.Shutdown();
 			return 0;
 		}
 

@@ -1,5 +1,8 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.IO;
+using System.Runtime.CompilerServices;
 using System.Reflection;
 using Example;
 using game;
@@ -15,6 +18,7 @@ namespace Tests
 	public static class TestGame
 	{
 		public static string DataPath;
+		static Dictionary<FieldInfo, object> initial;
 
 		/// A first start, with an empty folder of its own for the profiles and PlayerPrefs.
 		public static void Start(string scene)
@@ -27,13 +31,21 @@ namespace Tests
 		public static void Restart(string scene = Scenes.MainMenu)
 		{
 			Host.Shutdown();
-			foreach (Type t in typeof(CProfileManager).Assembly.GetTypes())
+			if (initial == null)
 			{
-				if (t.ContainsGenericParameters) continue;
-				foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
-				t.TypeInitializer?.Invoke(null, null);
+				initial = new Dictionary<FieldInfo, object>();
+				foreach (Type t in typeof(CProfileManager).Assembly.GetTypes())
+				{
+					if (t.ContainsGenericParameters) continue;
+					RuntimeHelpers.RunClassConstructor(t.TypeHandle);
+					foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+						if (!f.IsLiteral && !f.IsInitOnly) initial[f] = f.GetValue(null);
+				}
 			}
+			// the game's statics as a new process has them: collections new and empty, the rest as they began
+			foreach (KeyValuePair<FieldInfo, object> f in initial)
+				f.Key.SetValue(null, f.Value is Array a ? Array.CreateInstance(a.GetType().GetElementType(), a.Length)
+					: f.Value is ICollection ? Activator.CreateInstance(f.Value.GetType()) : f.Value);
 			Host.PersistentDataPath = DataPath;
 			Scenes.Register();
 			Host.Start(scene);
