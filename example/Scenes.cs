@@ -205,21 +205,40 @@ namespace Example
 			options.warningPanel = Panel("WarningPanel", canvas, settings);
 			Label("Text", options.warningPanel.transform, 0, 0, "%WindowedWarning%");
 
+			// the extras: the soundtrack
+			Panel extras = Panel("Extras", canvas, main);
+			CMusicPanelController music = extras.gameObject.AddComponent<CMusicPanelController>();
+			music.playSprite = MakeSprite("play");
+			music.stopSprite = MakeSprite("stop");
+			music.AudioClips = new[] { Clip("track_0", 100), Clip("track_1", 100), Clip("track_2", 100), Clip("track_3", 100) };
+			music.SaveText = Label("SaveText", extras.transform, 0, -2, string.Empty).gameObject;
+			for (int i = 1; i <= 3; i++)
+			{
+				Image image = UI("Image_" + i, extras.transform, -1, 2 - i * 0.5f, typeof(Image)).GetComponent<Image>();
+				image.sprite = music.playSprite;
+				image.gameObject.AddComponent<Button>().onClick.AddListener(() => music.playBottonClick(image));
+				Button save = Button("Track_" + i, extras.transform, 1, 2 - i * 0.5f, "%Save%");
+				save.onClick.AddListener(() => music.copyFile(save));
+			}
+			Button("Folder_button", extras.transform, -1, -1, "%OpenFolder%", music.goToFolder);
+			Button("Back_button", extras.transform, 1, -1, "%Back%", extras.Close);
+
 			// the main menu's buttons
 			Button("Play_button", main.transform, 0, 2, "%Play%", menu.moveToMapSceneStandart);
 			Button("ColectionEdition_button", main.transform, 0, 1.5f, "%Collection%", menu.moveToMapSceneCollection);
-			Button("Extras_button", main.transform, 0, 1, "%Extras%");
+			Button("Extras_button", main.transform, 0, 1, "%Extras%", extras.Open);
 			Button("Achivments_button", main.transform, 0, 0.5f, "%Achievements%");
 			Button("Players_button", main.transform, 0, 0, "%Players%", players.Open);
 			Button("Settings_button", main.transform, 0, -0.5f, "%Settings%", settings.Open);
 			Button("Quit_button", main.transform, 0, -1, "%Quit%", menu.quitGame);
+			Label("Copyright", canvas, 0, -4, "%copyright_text%");
 		}
 
 		public static void MapScene()
 		{
 			Camera();
 			Transform canvas = UI("Canvas", null, 0, 0, typeof(Canvas)).transform;
-			Label("Title", canvas, 0, 3, "%Map%");
+			Label("Title", canvas, 0, 3, "%Map%").font = new Font("Sunday-Regular");
 		}
 
 		/// The level's roads: the castle's door (0) and the leaves of the tree (5) and the well (6),
@@ -243,6 +262,7 @@ namespace Example
 			graf.points = new List<Vector3>(LevelPoints);
 			graf.edges = new List<Edge>(LevelEdges);
 			waypoints.AddComponent<CWaypoins>();
+			Obj("LevelConfig").AddComponent<CLevelConfig>().music = LEVEL_MUSIC_TYPE.NONE;
 
 			Picture("castle", null, -5, 0, MakeSprite("castle"));
 			Picture("tree", null, 4.5f, 0.3f, MakeSprite("tree"));
