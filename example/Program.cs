@@ -49,6 +49,8 @@ namespace Example
 			{
 				case "click": Host.Click(target, 0); break;
 				case "rclick": Host.Click(target, 1); break;
+				case "hover": target.SendMessage("OnMouseEnter"); break;
+				case "leave": target.SendMessage("OnMouseExit"); break;
 				case "press":
 					Button button = target.GetComponent<Button>();
 					if (button != null && button.IsActive() && button.IsInteractable()) button.onClick.Invoke();
@@ -79,6 +81,9 @@ namespace Example
 		public static string Show()
 		{
 			StringBuilder sb = new StringBuilder("scene " + SceneManager.GetActiveScene().name + "\n");
+			// the level's counters, as the level's display shows them
+			if (game.CLevelController.Instance)
+				sb.Append("resources:").Append(string.Concat(game.ResourceList.BaseResources.Select(r => " " + r.name + " " + game.CLevelController.Instance.getInventoryObjectCount(r)))).Append('\n');
 			foreach (GameObject root in Host.Roots()) Show(root, 0, sb);
 			return sb.ToString();
 		}
@@ -87,6 +92,7 @@ namespace Example
 		{
 			if (!g.activeInHierarchy) return;
 			sb.Append(new string(' ', depth * 2)).Append(g.name);
+			if (depth == 0) sb.Append(" @").Append(((Vector2)g.transform.position).ToString());
 			foreach (Component c in g.GetComponents<Component>())
 			{
 				if (c is Text t && t.enabled) sb.Append(" \"").Append(t.text.Replace("\n", "\\n")).Append('"');

@@ -9,7 +9,7 @@ using UnityEngine.UI;
 
 namespace Example
 {
-	public static class Scenes
+	public static partial class Scenes
 	{
 		public const string MainMenu = "MainMenuScene", Map = "MapScene", Level = "Level1";
 
@@ -239,35 +239,6 @@ namespace Example
 			Camera();
 			Transform canvas = UI("Canvas", null, 0, 0, typeof(Canvas)).transform;
 			Label("Title", canvas, 0, 3, "%Map%").font = new Font("Sunday-Regular");
-		}
-
-		/// The level's roads: the castle's door (0) and the leaves of the tree (5) and the well (6),
-		/// the junctions 1 and 4 joined by an upper (2) and a lower (3) road, and the stone's point 7
-		/// on the only road to the well.
-		public static readonly Vector3[] LevelPoints =
-		{
-			new Vector3(-4, 0), new Vector3(-2, 0), new Vector3(0, 1), new Vector3(0, -1),
-			new Vector3(2, 0), new Vector3(4, 0), new Vector3(-2, 3), new Vector3(-2, 1.5f),
-		};
-		public static readonly Edge[] LevelEdges =
-		{
-			new Edge(0, 1), new Edge(1, 2), new Edge(2, 4), new Edge(1, 3), new Edge(3, 4), new Edge(4, 5), new Edge(1, 7), new Edge(7, 6),
-		};
-
-		public static void LevelScene()
-		{
-			Camera();
-			GameObject waypoints = Obj("waypoints");
-			Graf graf = waypoints.AddComponent<Graf>();
-			graf.points = new List<Vector3>(LevelPoints);
-			graf.edges = new List<Edge>(LevelEdges);
-			waypoints.AddComponent<CWaypoins>();
-			Obj("LevelConfig").AddComponent<CLevelConfig>().music = LEVEL_MUSIC_TYPE.NONE;
-
-			Picture("castle", null, -5, 0, MakeSprite("castle"));
-			Picture("tree", null, 4.5f, 0.3f, MakeSprite("tree"));
-			Picture("stone", null, -2, 1.5f, MakeSprite("stone"));
-			Picture("well", null, -2, 3.3f, MakeSprite("well"));
 		}
 	}
 }

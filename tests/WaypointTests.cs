@@ -17,11 +17,10 @@ namespace Tests
 		[Fact]
 		public void J13_PathsGoRoundADangerWhereAnotherRoadConnects()
 		{
-			CWaypoins waypoints = Level();
-			Assert.Equal(new List<int> { 0, 1, 2, 4, 5 }, waypoints.getPath(0, 5));
+			CWaypoins waypoints = Level(); // the stone lies on point 2
 			Assert.Equal(5, waypoints.getNearPoint(new Vector3(3.9f, 0.2f)));
 
-			waypoints.getPoint(2).setDanger(true);
+			Assert.True(waypoints.getPoint(2).isDanger());
 			Assert.Equal(new List<int> { 0, 1, 3, 4, 5 }, waypoints.getPath(0, 5));
 			Assert.Equal(-1, waypoints.isRoadDanger(0, 5));
 
@@ -51,8 +50,8 @@ namespace Tests
 			Assert.Equal(edges, graf.edges.Count);
 
 			graf.deletePoint(2);
-			Assert.Equal(7, graf.points.Count);
-			Assert.Equal(edges - 2, graf.edges.Count);
+			Assert.Equal(10, graf.points.Count);
+			Assert.Equal(edges - 3, graf.edges.Count);
 			Assert.Contains(graf.edges, e => e.Equal(new Edge(1, 2))); // was 1-3
 			Assert.Contains(graf.edges, e => e.Equal(new Edge(2, 3))); // was 3-4
 			Assert.Contains(graf.edges, e => e.Equal(new Edge(3, 4))); // was 4-5

@@ -361,6 +361,7 @@ namespace game
         {
             toolsActivator.SetReady();
             StateMashine.Play(animationName, 1);
+            if (timing_slider) timing_slider.gameObject.SetActive(true);
             startWorkTime = Time.time;
             workTime = animationTime;
         }

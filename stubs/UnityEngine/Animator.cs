@@ -136,7 +136,8 @@ namespace UnityEngine
 				}
 				if (current[layer] == null) continue;
 				times[layer] += deltaTime;
-				RuntimeAnimatorController.Transition t = l.transitions.Where(x => x.from == null && x.to != current[layer].name)
+				// from any state: a trigger may go to the state itself (it is used up), a condition may not
+				RuntimeAnimatorController.Transition t = l.transitions.Where(x => x.from == null && (x.onTrigger || x.to != current[layer].name))
 					.Concat(l.transitions.Where(x => x.from == current[layer].name)).FirstOrDefault(x => Holds(x, layer));
 				if (t != null)
 				{
