@@ -12,16 +12,19 @@ namespace Example
 	{
 		/// The level's roads: the castle's door (0); the junctions 1 and 4 joined by an upper road (2,
 		/// where the stone lies, with the sawmill's leaf 10 behind it) and a lower road (3, with the
-		/// bush's leaf 8); the tree's leaf (5), the house's (9), and the well's (6) behind point 7.
+		/// bush's leaf 8); the tree's leaf (5), the house's (9), the well's (6) behind point 7, and the
+		/// workshop's (11), its door's (12) and the young tree's (13).
 		public static readonly Vector3[] LevelPoints =
 		{
 			new Vector3(-4, 0), new Vector3(-2, 0), new Vector3(0, 1), new Vector3(0, -1), new Vector3(2, 0), new Vector3(4, 0),
 			new Vector3(-2, 3), new Vector3(-2, 1.5f), new Vector3(0, -2.5f), new Vector3(2, -2), new Vector3(0, 2.5f),
+			new Vector3(4, -2), new Vector3(5, -1), new Vector3(5, 1),
 		};
 		public static readonly Edge[] LevelEdges =
 		{
 			new Edge(0, 1), new Edge(1, 2), new Edge(2, 4), new Edge(1, 3), new Edge(3, 4), new Edge(4, 5),
 			new Edge(1, 7), new Edge(7, 6), new Edge(3, 8), new Edge(4, 9), new Edge(2, 10),
+			new Edge(4, 11), new Edge(4, 12), new Edge(4, 13),
 		};
 
 		static Dictionary<string, Sprite> levelSprites;
@@ -183,7 +186,7 @@ namespace Example
 			Obj("waypoint", castle.transform, 1, 0);
 			for (int i = 0; i <= 5; i++) Obj("worker" + i + "_pos", castle.transform, 0.5f, 0.3f - 0.15f * i);
 			GameObject hire = UI("ControllerCanvas", castle.transform, 0, 1, typeof(Canvas));
-			Button("upgrade_button", hire.transform, 0, 0, "%Hire%", units.AddWorker);
+			Button hireButton = Button("upgrade_button", hire.transform, 0, 0, "%Hire%", units.AddWorker);
 
 			// the objects
 			CUniversalObject tree = LevelObject("tree", 5, 0.4f, 0.3f, 1,
@@ -205,7 +208,7 @@ namespace Example
 				Stage("house", 3, Res(("wood", 10)), Res(("gold", 5)), Build, Build));
 			house.config.arr_stage[0].isPapallelWorks = false;
 
-			LevelObject("well", 6, 0, 0.3f, 1, Stage("well", 2, Res(("gold", 3)), Res(("food", 5), ("key", 1)), Dig));
+			CUniversalObject well = LevelObject("well", 6, 0, 0.3f, 1, Stage("well", 2, Res(("gold", 3)), Res(("food", 5), ("key", 1)), Dig));
 
 			CUniversalObject sawmill = LevelObject("sawmill", 10, 0, 0.3f, 1,
 				Stage("ruin", 3, Res(("wood", 10)), null, Build),
@@ -271,6 +274,8 @@ namespace Example
 			Label("Text", end.transform, 0, 0, "%LevelComplete%");
 			end.SetActive(false);
 			config.EndLevelEvent.AddListener(() => end.SetActive(true));
+
+			LevelFeatures(level, config, canvas, tree, bush, well, hireButton);
 		}
 	}
 }

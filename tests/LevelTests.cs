@@ -19,6 +19,7 @@ namespace Tests
 			Do("press Canvas/CreatePanel/OK_button");
 			Do("load " + Scenes.Level);
 			Host.Step(2);
+			for (int i = 0; i < 3; i++) Do("press LevelCanvas/DialogPanel/Next_button");
 			return CLevelController.Instance;
 		}
 

@@ -50,7 +50,7 @@ namespace Tests
 			Assert.Equal(edges, graf.edges.Count);
 
 			graf.deletePoint(2);
-			Assert.Equal(10, graf.points.Count);
+			Assert.Equal(Scenes.LevelPoints.Length - 1, graf.points.Count);
 			Assert.Equal(edges - 3, graf.edges.Count);
 			Assert.Contains(graf.edges, e => e.Equal(new Edge(1, 2))); // was 1-3
 			Assert.Contains(graf.edges, e => e.Equal(new Edge(2, 3))); // was 3-4

@@ -34,12 +34,17 @@ namespace game
 			for (int i = 0; i < BaseResources.Length && i < ResourceList.BaseResources.Length; i++)
 				ResourceList.BaseResources[i] = BaseResources[i];
 			Bubble = GetComponent<CBubble>();
+
+			// the craft panel is made before it wakes, and hidden
+			FindObjectOfType<CLevelConfig>().craft_objects = new List<CCraftConfig>(FindObjectsOfType<CCraftConfig>());
+			CCraftController craft = FindObjectOfType<CCraftController>();
+			if (craft)
+				craft.LevelControlAwake();
 		}
 
 		void Start()
 		{
 			CLevelConfig config = CLevelConfig.Instance;
-			config.craft_objects = new List<CCraftConfig>(FindObjectsOfType<CCraftConfig>());
 			objects_list = new List<CUniversalObject>(FindObjectsOfType<CUniversalObject>());
 
 			resources = new ResourceList();
@@ -48,9 +53,6 @@ namespace game
 			CUnitController.Instance.LevelStart();
 			foreach (CUniversalObject obj in objects_list)
 				obj.LevelStart();
-			CCraftController craft = FindObjectOfType<CCraftController>();
-			if (craft)
-				craft.LevelControlAwake();
 
 			// objects standing on a road block it
 			foreach (CUniversalObject obj in objects_list)
