@@ -13,18 +13,21 @@ namespace Example
 		/// The level's roads: the castle's door (0); the junctions 1 and 4 joined by an upper road (2,
 		/// where the stone lies, with the sawmill's leaf 10 behind it) and a lower road (3, with the
 		/// bush's leaf 8); the tree's leaf (5), the house's (9), the well's (6) behind point 7, and the
-		/// workshop's (11), its door's (12) and the young tree's (13).
+		/// workshop's (11), its door's (12) and the young tree's (13); south of the door, the wolves' road
+		/// from the mushrooms' leaf (16) through 14 to 15, and the skeletons' from 15 to the den (17).
 		public static readonly Vector3[] LevelPoints =
 		{
 			new Vector3(-4, 0), new Vector3(-2, 0), new Vector3(0, 1), new Vector3(0, -1), new Vector3(2, 0), new Vector3(4, 0),
 			new Vector3(-2, 3), new Vector3(-2, 1.5f), new Vector3(0, -2.5f), new Vector3(2, -2), new Vector3(0, 2.5f),
 			new Vector3(4, -2), new Vector3(5, -1), new Vector3(5, 1),
+			new Vector3(-4, -2.5f), new Vector3(-4, -4.5f), new Vector3(-6, -2.5f), new Vector3(-6, -4.5f),
 		};
 		public static readonly Edge[] LevelEdges =
 		{
 			new Edge(0, 1), new Edge(1, 2), new Edge(2, 4), new Edge(1, 3), new Edge(3, 4), new Edge(4, 5),
 			new Edge(1, 7), new Edge(7, 6), new Edge(3, 8), new Edge(4, 9), new Edge(2, 10),
 			new Edge(4, 11), new Edge(4, 12), new Edge(4, 13),
+			new Edge(0, 14), new Edge(14, 15), new Edge(14, 16), new Edge(15, 17),
 		};
 
 		static Dictionary<string, Sprite> levelSprites;
@@ -276,6 +279,7 @@ namespace Example
 			config.EndLevelEvent.AddListener(() => end.SetActive(true));
 
 			LevelFeatures(level, config, canvas, tree, bush, well, hireButton);
+			LevelEnemies(canvas);
 		}
 	}
 }
