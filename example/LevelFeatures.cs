@@ -184,6 +184,7 @@ namespace Example
 			wellDialog.DialogKey = "level1_well_";
 			wellDialog.DialogSprites = new[] { LevelSprite("hero"), LevelSprite("farmer") };
 			well.config.arr_stage[0].interaction.EndInteraction.AddListener(wellDialog.StartInGameDialog);
+			Guide(canvas);
 		}
 	}
 }

@@ -49,8 +49,14 @@ namespace Example
 			{
 				case "click": Host.Click(target, 0); break;
 				case "rclick": Host.Click(target, 1); break;
-				case "hover": target.SendMessage("OnMouseEnter"); break;
-				case "leave": target.SendMessage("OnMouseExit"); break;
+				case "hover":
+					target.SendMessage("OnMouseEnter");
+					target.GetComponent<UnityEngine.EventSystems.EventTrigger>()?.OnPointerEnter(new UnityEngine.EventSystems.BaseEventData());
+					break;
+				case "leave":
+					target.SendMessage("OnMouseExit");
+					target.GetComponent<UnityEngine.EventSystems.EventTrigger>()?.OnPointerExit(new UnityEngine.EventSystems.BaseEventData());
+					break;
 				case "press":
 					Button button = target.GetComponent<Button>();
 					if (button != null && button.IsActive() && button.IsInteractable()) button.onClick.Invoke();

@@ -227,7 +227,7 @@ namespace Example
 			Button("Play_button", main.transform, 0, 2, "%Play%", menu.moveToMapSceneStandart);
 			Button("ColectionEdition_button", main.transform, 0, 1.5f, "%Collection%", menu.moveToMapSceneCollection);
 			Button("Extras_button", main.transform, 0, 1, "%Extras%", extras.Open);
-			Button("Achivments_button", main.transform, 0, 0.5f, "%Achievements%");
+			Button("Achivments_button", main.transform, 0, 0.5f, "%Achievements%", AwardsPanel(canvas, main).Open);
 			Button("Players_button", main.transform, 0, 0, "%Players%", players.Open);
 			Button("Settings_button", main.transform, 0, -0.5f, "%Settings%", settings.Open);
 			Button("Quit_button", main.transform, 0, -1, "%Quit%", menu.quitGame);
@@ -239,6 +239,7 @@ namespace Example
 			Camera();
 			Transform canvas = UI("Canvas", null, 0, 0, typeof(Canvas)).transform;
 			Label("Title", canvas, 0, 3, "%Map%").font = new Font("Sunday-Regular");
+			MapBooks(canvas);
 		}
 	}
 }
