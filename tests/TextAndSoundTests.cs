@@ -39,7 +39,8 @@ namespace Tests
 			Start(Scenes.MainMenu);
 			Assert.Equal("Level 7", TextReplaceController.getTextWithParameter("Level", 7));
 			Assert.Equal("Level 7", TextReplaceController.getTextWithParameters("%Level%", new[] { "7", "8" }));
-			Assert.Equal("Task1", TextReplaceController.getTextThroughParametr("ToGuideTask", 1)); // no text for Task1: the key
+			Assert.Equal("Build the house.", TextReplaceController.getTextThroughParametr("ToGuideTask", 1));
+			Assert.Equal("Task9", TextReplaceController.getTextThroughParametr("ToGuideTask", 9)); // no text for Task9: the key
 			Assert.Equal("NoSuchKey", TextReplaceController.getTextByKey("NoSuchKey"));
 			Assert.Equal(new[] { "Welcome, #p!" }, TextReplaceController.getStringsContains("Welcome"));
 		}
