@@ -19,7 +19,8 @@ namespace Example
 			enemy.speed = 1;
 			enemy.kill_enemy = Clip("kill", 1);
 			GameObject image = Picture("image", root.transform, 0, 0, LevelSprite(name));
-			RuntimeAnimatorController states = States("InHome", "Move", "Attack", "Die");
+			RuntimeAnimatorController states = States("InHome", "Move", "Attack");
+			states.AddState("Die", 1, 0, new ChangeAvatar { avatar_walk = new Avatar { name = name + "_walk" }, avatar_death = new Avatar { name = name + "_death" } });
 			states.AddTrigger(null, "Move", "Move");
 			states.AddTrigger(null, "Attack", "Attack");
 			states.AddTrigger(null, "Die", "LosingFight");

@@ -195,6 +195,7 @@ namespace Example
 			CUniversalObject tree = LevelObject("tree", 5, 0.4f, 0.3f, 1,
 				Stage("tree", 2, null, Res(("wood", 10), ("trees_cut", 1)), Chop),
 				Stage("stump", 1, null, Res(("wood", 2)), Dig));
+			Picture("crown", tree.transform.Find("main_image"), 0, 0.5f, LevelSprite("crown")).GetComponent<SpriteRenderer>().sharedMaterial = hitMaterial;
 			AudioClip leaves = Clip("leaves", 3);
 			tree.config.DefaultInteraction.AddListener(() => tree.StartSound(leaves, 0));
 

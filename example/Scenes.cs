@@ -240,6 +240,7 @@ namespace Example
 			Transform canvas = UI("Canvas", null, 0, 0, typeof(Canvas)).transform;
 			Label("Title", canvas, 0, 3, "%Map%").font = new Font("Sunday-Regular");
 			MapBooks(canvas);
+			MapDecorations();
 		}
 	}
 }
