@@ -11,16 +11,9 @@ namespace Tests
 	{
 		const string Awards = "Canvas/AwardsPanel/Awards/";
 
-		static void MainMenuWithAPlayer()
-		{
-			Start(Scenes.MainMenu);
-			Do("type Canvas/CreatePanel/InputField Ann");
-			Do("press Canvas/CreatePanel/OK_button");
-		}
-
 		static void Map()
 		{
-			MainMenuWithAPlayer();
+			FirstPlayer();
 			Do("load " + Scenes.Map);
 			Host.Step();
 		}
@@ -30,7 +23,7 @@ namespace Tests
 		[Fact]
 		public void J31_AwardsShowTheirLevelAndTheirTip()
 		{
-			MainMenuWithAPlayer();
+			FirstPlayer();
 			CProfileManager.setCommonProperty("workers_ready", 6);
 			Do("press Canvas/MainMenu/Achivments_button");
 			Image award = Get<Image>(Awards + "workers_ready");
@@ -58,7 +51,7 @@ namespace Tests
 		[Fact]
 		public void TheFirstAwardLightsWhenAllTheOthersAreGold()
 		{
-			MainMenuWithAPlayer();
+			FirstPlayer();
 			foreach (string name in new[] { "workers_ready", "enemy_kill", "craft_ready" }) CProfileManager.setCommonProperty(name, 10);
 			CProfileManager.setCommonProperty("bonus_ready", 9);
 			Do("press Canvas/MainMenu/Achivments_button");

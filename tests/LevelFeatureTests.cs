@@ -202,9 +202,7 @@ namespace Tests
 		[Fact]
 		public void J28_TheLevelsDialogThenMonologuesAndTheWellsDialog()
 		{
-			Start(Scenes.MainMenu);
-			Do("type Canvas/CreatePanel/InputField Ann");
-			Do("press Canvas/CreatePanel/OK_button");
+			FirstPlayer();
 			Do("load " + Scenes.Level);
 			Host.Step(30);
 			Assert.Equal("John! The village needs gold.", Get<Text>("LevelCanvas/DialogPanel/Phrase").text);

@@ -14,9 +14,7 @@ namespace Tests
 		/// The level, started from the main menu with a player.
 		public static CLevelController Level()
 		{
-			Start(Scenes.MainMenu);
-			Do("type Canvas/CreatePanel/InputField Ann");
-			Do("press Canvas/CreatePanel/OK_button");
+			FirstPlayer();
 			Do("load " + Scenes.Level);
 			Host.Step(2);
 			for (int i = 0; i < 3; i++) Do("press LevelCanvas/DialogPanel/Next_button");
@@ -91,6 +89,23 @@ namespace Tests
 			CLevelController.Instance.AddResource(new ResourceList(new[] { 0, 0, 10, 0, 0 }));
 			Do("click house");
 			Assert.Same(house, Worker(1).getTarget());
+		}
+
+		[Fact]
+		public void ATwoTypeStageTakesOneWorkerOfEitherType()
+		{
+			Level();
+			CUniversalObject house = Thing("house");
+			Stage stage = house.config.arr_stage[0];
+			stage.isTwoWorkerTypes = true;
+			stage.isPapallelWorks = true;
+			stage.Workers[0].workerType = E_PEOPLE_TYPE.E_HERO;
+			Do("click house");
+			Assert.Same(house, Get<CHero>("hero").getTarget());
+			Assert.Null(Worker(0).getTarget());
+			Do("click house"); // one order at a time
+			Assert.Null(Worker(0).getTarget());
+			Until(() => house.config.current_stage == -1);
 		}
 
 		[Fact]

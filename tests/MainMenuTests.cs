@@ -12,13 +12,6 @@ namespace Tests
 	{
 		const string Create = "Canvas/CreatePanel/";
 
-		static void FirstPlayer(string name)
-		{
-			Start(Scenes.MainMenu);
-			Do("type " + Create + "InputField " + name);
-			Do("press " + Create + "OK_button");
-		}
-
 		static void AnotherPlayer(string name)
 		{
 			Do("press Canvas/MainMenu/Players_button");

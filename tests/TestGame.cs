@@ -52,6 +52,14 @@ namespace Tests
 			Host.Step();
 		}
 
+		/// A first start in which the player creates a profile.
+		public static void FirstPlayer(string name = "Ann")
+		{
+			Start(Scenes.MainMenu);
+			Do("type Canvas/CreatePanel/InputField " + name);
+			Do("press Canvas/CreatePanel/OK_button");
+		}
+
 		/// A command of the example, as the player types it.
 		public static string Do(string command) => Program.Run(command);
 

@@ -12,17 +12,10 @@ namespace Tests
 {
 	public class TextAndSoundTests
 	{
-		static void MainMenuWithAPlayer()
-		{
-			Start(Scenes.MainMenu);
-			Do("type Canvas/CreatePanel/InputField Ann");
-			Do("press Canvas/CreatePanel/OK_button");
-		}
-
 		[Fact]
 		public void J10_TextsAreLocalisedAtEachSceneLoad()
 		{
-			MainMenuWithAPlayer();
+			FirstPlayer();
 			Assert.Equal("Play", Get<Text>("Canvas/MainMenu/Play_button/Text").text);
 			Assert.Equal(" ", Get<Text>("Canvas/Copyright").text);
 			Do("load " + Scenes.Map);
@@ -65,7 +58,7 @@ namespace Tests
 		[Fact]
 		public void J11_EachSceneHasItsMusicAndEveryButtonClicks()
 		{
-			MainMenuWithAPlayer();
+			FirstPlayer();
 			AudioSource music = Program.Find("SoundManager").GetComponents<AudioSource>()[0];
 			AudioSource buttons = Program.Find("SoundManager").GetComponents<AudioSource>()[1];
 			Assert.Equal("main_menu", music.clip.name);
@@ -99,7 +92,7 @@ namespace Tests
 		[Fact]
 		public void ALevelPlaysThePairOfItsMusic()
 		{
-			MainMenuWithAPlayer();
+			FirstPlayer();
 			Do("load " + Scenes.Level);
 			Host.Step();
 			AudioSource[] sources = Program.Find("SoundManager").GetComponents<AudioSource>();
@@ -151,7 +144,7 @@ namespace Tests
 		[Fact]
 		public void J12_TheSoundtrackPanelPlaysAndStopsTracks()
 		{
-			MainMenuWithAPlayer();
+			FirstPlayer();
 			Host.Step();
 			AudioSource music = Program.Find("SoundManager").GetComponent<AudioSource>();
 			Do("press Canvas/MainMenu/Extras_button");
