@@ -102,7 +102,8 @@ namespace Example
 			foreach (Component c in g.GetComponents<Component>())
 			{
 				if (c is Text t && t.enabled) sb.Append(" \"").Append(t.text.Replace("\n", "\\n")).Append('"');
-				else if (c is Image i && i.enabled && i.sprite) sb.Append(" [").Append(i.sprite.name).Append(i.fillAmount < 1 ? " " + i.fillAmount.ToString("F2") : "").Append(']');
+				else if (c is Image i && i.enabled && (i.sprite || i.fillAmount < 1))
+					sb.Append(" [").Append(i.sprite ? i.sprite.name : "-").Append(i.fillAmount < 1 ? " " + i.fillAmount.ToString("F2", CultureInfo.InvariantCulture) : "").Append(']');
 				else if (c is SpriteRenderer s && s.enabled) sb.Append(" (").Append(s.sprite ? s.sprite.name : "-").Append(')');
 				else if (c is Button b) sb.Append(b.interactable ? " <button>" : " <button off>");
 				else if (c is Toggle o) sb.Append(o.isOn ? " [x]" : " [ ]");
