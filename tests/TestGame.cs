@@ -24,6 +24,7 @@ namespace Tests
 		public static void Start(string scene)
 		{
 			DataPath = Path.Combine(Path.GetTempPath(), "program-tests-" + Guid.NewGuid().ToString("N"));
+			UnityEngine.Random.InitState(1); // the same draws on every run
 			Restart(scene);
 		}
 
