@@ -102,13 +102,12 @@ namespace UnityEngine
 		public static void LogException(Exception exception) => Console.Error.WriteLine("Exception: " + exception);
 	}
 
-	public enum KeyCode { None, Escape, Return, Space }
+	public enum KeyCode { None, Escape }
 
 	public static class Input
 	{
 		public static Vector3 mousePosition => Host.mousePosition;
 		public static bool GetKeyDown(KeyCode key) => Host.keysDown.Contains(key);
-		public static bool GetMouseButtonDown(int button) => Host.mouseDown.Contains(button);
 		public static bool GetMouseButtonUp(int button) => Host.mouseUp.Contains(button);
 	}
 
