@@ -31,13 +31,8 @@ namespace UnityEngine
 			pausedAt = -1;
 		}
 
-		/// The last clip played once beside the source's own clip, and its volume scale.
+		/// The last clip played once beside the source's own clip.
 		public AudioClip lastOneShot { get; private set; }
-		public float lastOneShotVolume { get; private set; }
-		public void PlayOneShot(AudioClip clip, float volumeScale = 1)
-		{
-			lastOneShot = clip;
-			lastOneShotVolume = volumeScale;
-		}
+		public void PlayOneShot(AudioClip clip, float volumeScale = 1) => lastOneShot = clip;
 	}
 }

@@ -32,7 +32,6 @@ namespace UnityEngine
 		public override string ToString() => IsNull(this) ? "null" : name + " (" + GetType().FullName + ")";
 
 		public static T Instantiate<T>(T original) where T : Object => (T)Host.Clone(original);
-		public static Object Instantiate(Object original) => Host.Clone(original);
 		public static void Destroy(Object obj) => Host.DestroyAtEndOfFrame(obj);
 		public static void DontDestroyOnLoad(Object target) => Host.KeepAcrossScenes(target);
 		public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
