@@ -17,7 +17,7 @@ namespace Example
 			return c;
 		}
 
-		static void LevelFeatures(CLevelController level, CLevelConfig config, Transform canvas, CUniversalObject tree, CUniversalObject bush, CUniversalObject well, Button hire)
+		static void LevelFeatures(CLevelController level, CLevelConfig config, Transform canvas, CUniversalObject tree, CUniversalObject bush, CUniversalObject well, Button hire, GameObject end)
 		{
 			// the skills, priced in cola
 			Obj("HeroSkills").AddComponent<CInGameHeroSkills>().skill_bonus_time_percent = 20;
@@ -107,7 +107,7 @@ namespace Example
 				i.BrightIncomText = "inv_bright";
 				i.FinalText = "inv_final";
 			}).GetComponent<CInvestigation>();
-			Host.Set(level, "UIPanels", new[] { craftPanel, panel });
+			Host.Set(level, "UIPanels", new[] { craftPanel, panel, end });
 
 			// the Yankee workshop: a worker stays inside, and the bags of wood brought to its door are worked
 			CUniversalObject door = LevelObject("workshop_door", 12, 0.3f, 0, 1, Stage("unload", 0.5f, null, null, Pick));
@@ -128,6 +128,7 @@ namespace Example
 			yankee.button_marker.enabled = false;
 			door.config.arr_stage[0].interaction.StartInteraction.AddListener(time => yankee.addProductToQueue());
 			door.config.arr_stage[0].interaction.EndInteraction.AddListener(() => door.NextStage = 1);
+			workshop.config.arr_stage[1].interaction.EndInteraction.AddListener(() => workshop.NextStage = 2);
 
 			// the young tree grows when the well is dug
 			CUniversalObject young = LevelObject("youngtree", 13, 0.3f, 0.3f, 1,
@@ -174,7 +175,8 @@ namespace Example
 			// the monologue, the level's dialog, and the dialog at the well
 			CMonologPanel monolog = UI("Monolog", canvas, 0, -2.5f, typeof(Image)).AddComponent<CMonologPanel>();
 			Label("Text", monolog.transform, 0, 0, string.Empty);
-			bush.config.DefaultInteraction.AddListener(monolog.ShowNextMonologCycle);
+			bush.config.DefaultInteraction.AddListener(monolog.ShowNextMonologCycle); // at the start, while the panel is up: it finds its text
+			bush.config.arr_stage[1].interaction.EndInteraction.AddListener(monolog.ShowNextMonologCycle);
 			tree.config.arr_stage[0].interaction.EndInteraction.AddListener(monolog.ShowNextMonologCycle);
 			config.dialog_key = "level1_";
 			config.dialog_left_name = "hero_name";

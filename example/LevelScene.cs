@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using game;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace Example
@@ -119,7 +120,7 @@ namespace Example
 			Picture("axe", image.transform, 0.2f, 0, LevelSprite("axe"));
 			UI("timing", root.transform, 0, 0.5f).AddComponent<Slider>();
 			Picture("star", root.transform, 0, 0.6f, LevelSprite("star"));
-			Obj("fast_particle", root.transform).AddComponent<ParticleSystem>();
+			Obj("fast_particle", root.transform).AddComponent<ParticleSystem>().gameObject.SetActive(false);
 			Obj("scary_particle", root.transform).AddComponent<ParticleSystem>().gameObject.SetActive(false);
 		});
 
@@ -190,6 +191,8 @@ namespace Example
 			for (int i = 0; i <= 5; i++) Obj("worker" + i + "_pos", castle.transform, 0.5f, 0.3f - 0.15f * i);
 			GameObject hire = UI("ControllerCanvas", castle.transform, 0, 1, typeof(Canvas));
 			Button hireButton = Button("upgrade_button", hire.transform, 0, 0, "%Hire%", units.AddWorker);
+			OnPointer(hireButton.gameObject, EventTriggerType.PointerEnter, units.mouseEnterUpgradeButton);
+			OnPointer(hireButton.gameObject, EventTriggerType.PointerExit, units.mouseExitButton);
 
 			// the objects
 			CUniversalObject tree = LevelObject("tree", 5, 0.4f, 0.3f, 1,
@@ -199,7 +202,15 @@ namespace Example
 			AudioClip leaves = Clip("leaves", 3);
 			tree.config.DefaultInteraction.AddListener(() => tree.StartSound(leaves, 0));
 
-			LevelObject("stone", 2, 0, 0.3f, 1, Stage("stone", 3, Res(("food", 5)), Res(("stone", 10)), Dig));
+			// the stone blocks the upper road; once it is dug, the slope above holds until the sawmill's
+			// work shakes it, and its rubble falls on the road
+			CUniversalObject stone = LevelObject("stone", 2, 0, 0.3f, 1,
+				Stage("stone", 3, Res(("food", 5)), Res(("stone", 10)), Dig),
+				Stage("slope", 0, null, null),
+				Stage("rubble", 2, null, Res(("stone", 5)), Dig));
+			stone.config.arr_stage[1].Need.NeedShow = LevelSprite("rubble");
+			stone.config.arr_stage[0].interaction.EndInteraction.AddListener(() => stone.setCurentDanger(false));
+			stone.config.arr_stage[1].interaction.EndInteraction.AddListener(() => stone.setCurentDanger(true));
 
 			CUniversalObject bush = LevelObject("bush", 8, 0.3f, -0.3f, 1,
 				Stage("growing", 4, null, Res(("food", 2)), Timer),
@@ -212,12 +223,14 @@ namespace Example
 				Stage("house", 3, Res(("wood", 10)), Res(("gold", 5)), Build, Build));
 			house.config.arr_stage[0].isPapallelWorks = false;
 
-			CUniversalObject well = LevelObject("well", 6, 0, 0.3f, 1, Stage("well", 2, Res(("gold", 3)), Res(("food", 5), ("key", 1)), Dig));
+			CUniversalObject well = LevelObject("well", 6, 0, 0.3f, 1, Stage("well", 2, Res(("stone", 3)), Res(("food", 5), ("key", 1)), Dig));
 
 			CUniversalObject sawmill = LevelObject("sawmill", 10, 0, 0.3f, 1,
 				Stage("ruin", 3, Res(("wood", 10)), null, Build),
 				Stage("sawmill", 0, Res(("wood", 5)), Res(("wood", 15))));
 			sawmill.isBuildings = true;
+			sawmill.config.arr_stage[1].Need.NeedShow = LevelSprite("upgrade"); // upgraded by its button, not by a click
+			sawmill.config.arr_stage[0].interaction.StartInteraction.AddListener(time => stone.GoToNextStage());
 			StageChanger changer = sawmill.gameObject.AddComponent<StageChanger>();
 			changer.StageIndex = 2;
 			changer.AddResource = new[] { Res(("wood", 5)) };
@@ -225,9 +238,12 @@ namespace Example
 			profit.Resourse = LevelSprite("wood");
 			sawmill.config.arr_stage[0].interaction.EndInteraction.AddListener(() => profit.AddBonusIncomeResource(2));
 			sawmill.config.arr_stage[1].interaction.EndInteraction.AddListener(changer.ChangeStage);
+			sawmill.config.arr_stage[1].interaction.EndInteraction.AddListener(() => profit.AddBonusIncomePercent(50));
 			CObjectBuildLikeUpgrade upgrade = sawmill.gameObject.AddComponent<CObjectBuildLikeUpgrade>();
 			upgrade.upgradeType = E_UPGRADE_TYPE.E_MATER_UPGRADE;
 			upgrade.UpgradeButton = Button("upgrade", UI("Canvas", sawmill.transform, 0, 1, typeof(Canvas)).transform, 0, 0, "%Upgrade%", upgrade.Uprgade);
+			OnPointer(upgrade.UpgradeButton.gameObject, EventTriggerType.PointerEnter, upgrade.mouseEnterUpgradeButton);
+			OnPointer(upgrade.UpgradeButton.gameObject, EventTriggerType.PointerExit, upgrade.mouseExitButton);
 			Host.AddResource("Restore_building", Clip("Restore_building", 1));
 
 			// the level's canvas: the bubble, the inventory, the dialog and the level's end
@@ -276,10 +292,11 @@ namespace Example
 			}));
 			GameObject end = UI("LevelEnd", canvas, 0, 0, typeof(Image));
 			Label("Text", end.transform, 0, 0, "%LevelComplete%");
+			Button("Map_button", end.transform, 0, -1, "%Map%", () => CSceneManager.Instance.moveToScene(Map));
 			end.SetActive(false);
 			config.EndLevelEvent.AddListener(() => end.SetActive(true));
 
-			LevelFeatures(level, config, canvas, tree, bush, well, hireButton);
+			LevelFeatures(level, config, canvas, tree, bush, well, hireButton, end);
 			LevelEnemies(canvas);
 		}
 	}

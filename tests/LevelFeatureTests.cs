@@ -32,10 +32,13 @@ namespace Tests
 				.Select(s => Program.Find(Skills + s).transform.localPosition.x));
 			Assert.Equal("skills_4", Get<Image>("LevelCanvas/Skills/SkillCount").sprite.name);
 			Button button = Get<Button>(Skills + "FAST_SPEED");
+			GameObject fast = Worker(0).transform.Find("fast_particle").gameObject;
+			Assert.False(fast.activeSelf);
 
 			Do("press " + Skills + "FAST_SPEED");
 			Assert.Equal(20, Count("cola"));
 			Assert.Equal(3.5f, Worker(0).speed);
+			Assert.True(fast.activeSelf);
 			Assert.False(button.interactable);
 			Assert.Equal(1, CProfileManager.getProperty("bonus_ready"));
 			Assert.Equal(1, CProfileManager.getProperty("ach_bonus"));
@@ -147,6 +150,10 @@ namespace Tests
 			Do("press workshop/Canvas/work_button");
 			Assert.True(Worker(0).isVisible());
 			Assert.Null(workshop.getFirstWorker());
+			Do("press workshop/Canvas/work_button"); // back in: the workshop works the next bag
+			Until(() => workshop.getFirstWorker() != null);
+			Do("click tree"); // the stump's 2 wood
+			Until(() => Count("wood") == 28, 4000);
 		}
 
 		[Fact]
@@ -155,7 +162,7 @@ namespace Tests
 			Level();
 			CUniversalObject young = Thing("youngtree");
 			Assert.Equal("inactive", young.config.getCurrentStage().StageName);
-			CLevelController.Instance.AddResource(Some("gold", 3));
+			CLevelController.Instance.AddResource(Some("stone", 3));
 			Do("click well");
 			Until(() => young.config.current_stage == 2);
 			Assert.Equal("tree", young.config.getCurrentStage().StageName);
@@ -223,12 +230,17 @@ namespace Tests
 			Assert.Equal("Good wood!", Get<Text>("LevelCanvas/Monolog/Text").text);
 			Host.Step(301);
 			Assert.False(Program.Find("LevelCanvas/Monolog").activeSelf);
+			Do("click bush"); // ripe, picked
+			Until(() => Program.Find("LevelCanvas/Monolog").activeSelf);
+			Assert.Equal("More trees, more wood.", Get<Text>("LevelCanvas/Monolog/Text").text);
 
-			CLevelController.Instance.AddResource(Some("gold", 3));
+			CLevelController.Instance.AddResource(Some("stone", 3));
 			Do("click well");
 			Until(() => Program.Find("LevelCanvas/DialogPanel").activeSelf);
 			Assert.Equal("There was a key in the well!", Get<Text>("LevelCanvas/DialogPanel/Phrase").text);
 			Assert.Equal("farmer", Get<Image>("LevelCanvas/DialogPanel/Right").sprite.name);
+			Do("press LevelCanvas/DialogPanel/Next_button");
+			Assert.Equal("The farmer", Get<Text>("LevelCanvas/DialogPanel/Name").text);
 		}
 
 		[Fact]

@@ -112,7 +112,7 @@ namespace Tests
 		public void J15_RefusalsAndACancelledOrder()
 		{
 			Level();
-			Do("click well"); // no gold
+			Do("click well"); // no stone
 			Host.Step();
 			Assert.Null(Worker(0).getTarget());
 			Assert.False(Get<SpriteRenderer>("well/marker_V").enabled);
@@ -177,17 +177,28 @@ namespace Tests
 			Assert.Equal(new[] { 0, 1, 3, 4, 5 }, roads.getPath(0, 5));
 			Assert.False(Program.Find("sawmill/reachable_mark").activeSelf);
 
+			CUniversalObject stone = Thing("stone");
 			Do("click stone");
-			Until(() => Thing("stone").config.current_stage == -1);
+			Until(() => stone.config.current_stage == 2); // the slope above the road holds
 			Assert.False(roads.getPoint(2).isDanger());
 			Assert.True(Program.Find("sawmill/reachable_mark").activeSelf);
 			Until(() => In(Worker(0), "InHome"));
 
-			// a stone that falls on the road of a walking worker stops it and cancels the order
+			// the sawmill's work brings the rubble down on the road: its builder, going home, runs scared
+			Do("click sawmill");
+			Until(() => stone.config.current_stage == 3);
+			Assert.True(roads.getPoint(2).isDanger());
+			Until(() => Worker(0).transform.Find("scary_particle").gameObject.activeSelf);
+			Until(() => In(Worker(0), "InHome"));
+			Do("click stone"); // the rubble is dug
+			Until(() => stone.config.current_stage == -1);
+			Assert.False(roads.getPoint(2).isDanger());
+			Until(() => In(Worker(0), "InHome"));
+
+			// rubble that falls on the road of a worker with an order stops it and cancels the order
 			Do("click tree");
 			Until(() => Worker(0).transform.position.x > -1);
-			CUniversalObject stone = Thing("stone");
-			stone.config.current_stage = 1;
+			stone.config.current_stage = 3;
 			stone.GetComponent<Collider2D>().enabled = true;
 			stone.setCurentDanger(true);
 			Until(() => Worker(0).getTarget() == null, 200);
@@ -200,6 +211,9 @@ namespace Tests
 			Level();
 			Button hire = Get<Button>("UnitController/ControllerCanvas/upgrade_button");
 			Assert.True(hire.interactable);
+			Do("hover UnitController/ControllerCanvas/upgrade_button");
+			Assert.Equal("5", Get<Text>("LevelCanvas/Bubble/NeedRow/Count0").text);
+			Do("leave UnitController/ControllerCanvas/upgrade_button");
 			Do("press UnitController/ControllerCanvas/upgrade_button");
 			Assert.Equal(15, Count("wood"));
 			Assert.False(Worker(1).isInactiv);
@@ -236,6 +250,9 @@ namespace Tests
 			Until(() => upgrade.gameObject.activeSelf, 5);
 			Until(() => In(Worker(0), "InHome"));
 			Assert.Equal(10, Count("wood"));
+			Do("click sawmill"); // built, it is upgraded by its button only
+			Assert.Equal(10, Count("wood"));
+			Assert.Equal(2, Thing("sawmill").config.current_stage);
 
 			Do("hover sawmill");
 			Host.Step(40);
@@ -243,14 +260,15 @@ namespace Tests
 			Assert.False(Program.Find("LevelCanvas/Bubble/AfterRow").activeSelf);
 			Do("leave sawmill");
 
+			Do("hover sawmill/Canvas/upgrade");
+			Assert.Equal("Upgrade", Get<Text>("LevelCanvas/Bubble/Title").text);
+			Do("leave sawmill/Canvas/upgrade");
 			Do("press sawmill/Canvas/upgrade");
 			Assert.Equal(22, Count("wood")); // 10 - 5 + 17
 			Assert.Equal(20, Thing("sawmill").config.arr_stage[1].Incom.Resources[Scenes.LevelSprite("wood")]);
+			Assert.Equal(18, CLevelController.Instance.UseAllIncomeResourcesBonus(Scenes.LevelSprite("wood"), 10)); // (10 + 2) * 150%
 			Do("press sawmill/Canvas/upgrade");
 			Assert.False(upgrade.gameObject.activeSelf); // the level allows two
-
-			Get<ResourseProfitChanger>("sawmill").AddBonusIncomePercent(50);
-			Assert.Equal(18, CLevelController.Instance.UseAllIncomeResourcesBonus(Scenes.LevelSprite("wood"), 10)); // (10 + 2) * 150%
 		}
 
 		[Fact]
@@ -272,7 +290,7 @@ namespace Tests
 			Do("hover well");
 			Text need = Get<Text>("LevelCanvas/Bubble/NeedRow/Count0");
 			Assert.Equal(Color.red, need.color);
-			CLevelController.Instance.AddResource(new ResourceList(new[] { 0, 0, 0, 0, 3 }));
+			CLevelController.Instance.AddResource(new ResourceList(new[] { 0, 0, 0, 3, 0 }));
 			Assert.Equal(Color.black, need.color);
 		}
 
@@ -280,7 +298,7 @@ namespace Tests
 		public void J24_AnItemThatIsNotBaseShowsInTheInventory()
 		{
 			Level();
-			CLevelController.Instance.AddResource(new ResourceList(new[] { 0, 0, 0, 0, 3 }));
+			CLevelController.Instance.AddResource(new ResourceList(new[] { 0, 0, 0, 3, 0 }));
 			Do("click well");
 			Until(() => Count("key") == 1);
 			Assert.True(Program.Find("LevelCanvas/Inventory/Slots/slot0").activeSelf);
@@ -303,6 +321,10 @@ namespace Tests
 			Host.Step(3);
 			Assert.True(In(Worker(0), "Dance") || In(Worker(1), "Dance"));
 			Assert.Equal(2, CProfileManager.getProperty("level1_medal"));
+			Do("click stone"); // under the end's panel
+			Assert.Equal(12, Count("food"));
+			Do("press LevelCanvas/LevelEnd/Map_button");
+			Assert.Equal(Scenes.Map, UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
 			Restart();
 			Assert.Equal(2, CProfileManager.getProperty("level1_medal"));
 			Assert.Equal(1, CProfileManager.getProperty("workers_ready"));

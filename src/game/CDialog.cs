@@ -15,10 +15,14 @@ namespace game
 
 		List<string> phrases = new List<string>();
 		int index;
+		// the level's own speakers, named by the level's config; an in-game dialog's are named by their sprites
+		Sprite[] levelSprites;
 
 		public void Start()
 		{
 			CLevelConfig config = CLevelConfig.Instance;
+			if (levelSprites == null && config)
+				levelSprites = config.DialogSprites;
 			phrases.Clear();
 			for (int i = 1; config && !string.IsNullOrEmpty(config.dialog_key); i++)
 			{
@@ -58,7 +62,10 @@ namespace game
 				leftImage.sprite = sprites[0];
 				rightImage.sprite = sprites[1];
 			}
-			nameText.text = TextReplaceController.getTextByKey(isLeft ? config.dialog_left_name : config.dialog_right_name);
+			string speaker = isLeft ? config.dialog_left_name : config.dialog_right_name;
+			if (sprites != levelSprites && sprites != null && sprites.Length > 1)
+				speaker = sprites[isLeft ? 0 : 1].name + "_name";
+			nameText.text = TextReplaceController.getTextByKey(speaker);
 			phraseText.text = phrases[index];
 		}
 	}

@@ -10,7 +10,7 @@ namespace game
         {
             foreach(CUniversalObject el in CLevelController.Instance.objects_list)
             {
-                if(el.Name == "tree" && el.config.getCurrentStage().StageName == "inactive")
+                if(el.Name == "tree" && el.config.getCurrentStage()?.StageName == "inactive")
                 {
                     el.finishWorking(null);
                 }
