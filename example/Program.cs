@@ -87,6 +87,7 @@ namespace Example
 		public static string Show()
 		{
 			StringBuilder sb = new StringBuilder("scene " + SceneManager.GetActiveScene().name + "\n");
+			sb.Append("cursor ").Append(Cursor.current ? Cursor.current.name : "system").Append('\n');
 			// the level's counters, as the level's display shows them
 			if (game.CLevelController.Instance)
 				sb.Append("resources:").Append(string.Concat(game.ResourceList.BaseResources.Select(r => " " + r.name + " " + game.CLevelController.Instance.getInventoryObjectCount(r)))).Append('\n');

@@ -18,6 +18,9 @@ namespace Example
 			Host.RegisterScene(MainMenu, MainMenuScene);
 			Host.RegisterScene(Map, MapScene);
 			Host.RegisterScene(Level, LevelScene);
+			// the game's cursors, in Resources: a blank texture a CURSOR_TYPE
+			foreach (CURSOR_TYPE cursor in Enum.GetValues<CURSOR_TYPE>())
+				Host.AddResource(cursor.ToString(), new Texture2D(32, 32) { name = cursor.ToString() });
 		}
 
 		// ---------- building blocks ----------
@@ -164,7 +167,7 @@ namespace Example
 
 			Panel message = Panel("MessagePanel", canvas, players);
 			control.messageField = Label("Message", message.transform, 0, 1, string.Empty);
-			Button("OK_button", message.transform, 0, -1, "%OK%", message.Close);
+			Button("OK_button", message.transform, 0, -1, "%OK%", message.Close, control.activateCreatePanelIfNeeded);
 			control.mesagePanel = message;
 
 			Button("Create_button", players.transform, -3, -1.5f, "%Create%", () => control.activateCreatePanel(true));
@@ -175,8 +178,8 @@ namespace Example
 			// playing: the game mode and the locked collection
 			Panel mode = Panel("GameModePanel", canvas, main);
 			Label("Title", mode.transform, 0, 1, "%GameMode%");
-			Button("Standart_button", mode.transform, -1, 0, "%Standard%", menu.moveToMapSceneStandart);
-			Button("Collection_button", mode.transform, 1, 0, "%Collection%", menu.moveToMapSceneCollection);
+			Button("Standart_button", mode.transform, -1, 0, "%Standard%", mode.Close, menu.moveToMapSceneStandart);
+			Button("Collection_button", mode.transform, 1, 0, "%Collection%", mode.Close, menu.moveToMapSceneCollection);
 			Button("Select_button", mode.transform, 0, -1, "%OK%", mode.Close).gameObject.SetActive(false);
 			Host.Set(menu, "game_mode_panel", mode);
 			Panel closed = Panel("CollectionClosedPanel", canvas, main);

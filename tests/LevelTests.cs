@@ -277,6 +277,7 @@ namespace Tests
 			Level();
 			Transform bubble = Program.Find("LevelCanvas/Bubble").transform;
 			Do("hover tree");
+			Assert.Equal("HIT_CURSOR", Cursor.current.name);
 			Assert.Equal(100, bubble.position.z);
 			Host.Step(40);
 			Assert.Equal(-25, bubble.position.z);

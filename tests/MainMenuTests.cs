@@ -99,6 +99,8 @@ namespace Tests
 			Assert.Equal("A saved game was damaged\nand has been removed.", Get<Text>("Canvas/MessagePanel/Message").text);
 			Assert.False(File.Exists(Path.Combine(DataPath, "Ann.xml")));
 			Assert.False(PlayerPrefs.HasKey("PlayerName0"));
+			Do("press Canvas/MessagePanel/OK_button"); // it was the only player
+			Assert.True(Active("Canvas/CreatePanel"));
 		}
 
 		[Fact]
@@ -108,6 +110,9 @@ namespace Tests
 			Do("press Canvas/MainMenu/Players_button");
 			Do("toggle Canvas/Players/Difficulty/Hard");
 			Assert.False(Get<Toggle>("Canvas/Players/Difficulty/Normal").isOn);
+			Do("toggle Canvas/Players/Difficulty/Hard"); // the chosen one stays chosen
+			Assert.True(Get<Toggle>("Canvas/Players/Difficulty/Hard").isOn);
+			Assert.Equal(DIFFICULTY_NAMES.HARD, CProfileManager.CurrentProfileDifficulty);
 			AnotherPlayer("Bob");
 			Assert.Equal(DIFFICULTY_NAMES.NORMAL, CProfileManager.CurrentProfileDifficulty);
 			Assert.True(Get<Toggle>("Canvas/Players/Difficulty/Normal").isOn);
@@ -126,8 +131,7 @@ namespace Tests
 			Do("press Canvas/MainMenu/Play_button");
 			Assert.True(Active("Canvas/GameModePanel"));
 			Assert.Equal(1, CProfileManager.getCommonProperty("first_play_press"));
-			Do("press Canvas/GameModePanel/Select_button");
-			Do("press Canvas/MainMenu/Play_button");
+			Do("press Canvas/GameModePanel/Standart_button");
 			Assert.Equal(Scenes.Map, UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
 			Assert.Equal(1, GameController.Current_level_number);
 
@@ -175,6 +179,14 @@ namespace Tests
 			Assert.Equal(50, CProfileManager.getCommonProperty("music_volume"));
 			Assert.Equal(1, CProfileManager.getCommonProperty("isSystemCursor"));
 			Assert.Equal(0, CProfileManager.getCommonProperty("isShowHint"));
+			Do("press Canvas/MainMenu/Settings_button");
+			Assert.True(Get<Toggle>("Canvas/Settings/FullScreen").isOn); // the player keeps the window mode
+
+			Do("load " + Scenes.Level);
+			Host.Step(2);
+			for (int i = 0; i < 3; i++) Do("press LevelCanvas/DialogPanel/Next_button");
+			Do("hover tree");
+			Assert.Null(Cursor.current); // the system's
 		}
 
 		[Fact]

@@ -129,7 +129,12 @@ namespace UnityEngine
 	public static class Screen
 	{
 		public static int width = 1024, height = 768;
-		public static bool fullScreen;
+		// the player keeps the window mode from one run to the next, in PlayerPrefs
+		public static bool fullScreen
+		{
+			get => PlayerPrefs.GetString("Screenmanager Is Fullscreen mode", "0") == "1";
+			set => PlayerPrefs.SetString("Screenmanager Is Fullscreen mode", value ? "1" : "0");
+		}
 		public static Resolution currentResolution = new Resolution { width = 1920, height = 1080 };
 	}
 

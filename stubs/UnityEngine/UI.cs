@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine (not Unity's code): the UI classes as state and events, written from
 // Unity's public documentation.
 using System;
+using System.Linq;
 using UnityEngine.Events;
 
 namespace UnityEngine
@@ -67,23 +68,27 @@ namespace UnityEngine.UI
 		public ToggleEvent onValueChanged = new ToggleEvent();
 		public ToggleGroup group;
 		[SerializeField] bool m_IsOn;
-		// turned on, it first turns the others of its group off
+		// turned on, it first turns the others of its group off; the only one on stays on unless the group allows switching off
 		public bool isOn
 		{
 			get => m_IsOn;
 			set
 			{
 				if (m_IsOn == value) return;
+				Toggle[] others = group != null ? group.GetComponentsInChildren<Toggle>(true).Where(o => o != this && o.group == group).ToArray() : new Toggle[0];
+				if (!value && group != null && !group.allowSwitchOff && !others.Any(o => o.isOn)) return;
 				m_IsOn = value;
-				if (value && group != null)
-					foreach (Toggle other in group.GetComponentsInChildren<Toggle>(true))
-						if (other != this && other.group == group) other.isOn = false;
+				if (value)
+					foreach (Toggle other in others) other.isOn = false;
 				onValueChanged.Invoke(value);
 			}
 		}
 	}
 
-	public class ToggleGroup : UIBehaviour { }
+	public class ToggleGroup : UIBehaviour
+	{
+		public bool allowSwitchOff;
+	}
 
 	public class Slider : Selectable
 	{
