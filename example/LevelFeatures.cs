@@ -35,6 +35,7 @@ namespace Example
 				root.AddComponent<RectTransform>();
 				root.AddComponent<Image>();
 				root.AddComponent<Button>();
+				root.AddComponent<BoxCollider2D>(); // for the mouse's enter and exit
 				CSkillButton button = root.AddComponent<CSkillButton>();
 				button.skill_press_clip = Clip("skill_press", 0.5f);
 				button.skill_stop_clip = Clip("skill_stop", 0.5f);

@@ -33,7 +33,7 @@ namespace Example
 			string rest = words.Length > 2 ? words[2] : string.Empty;
 			if (words[0] == "show") return Show();
 			if (words[0] == "step") { Host.Step(int.Parse(argument)); return string.Empty; }
-			if (words[0] == "load") { SceneManager.LoadScene(argument); Host.Step(); return string.Empty; }
+			if (words[0] == "load") { SceneManager.LoadScene(argument); Host.Step(2); return string.Empty; } // built, then started
 			if (words[0] == "key") { Host.Press(Enum.Parse<KeyCode>(argument)); Host.Step(); return string.Empty; }
 			GameObject target = Find(argument);
 			if (target == null) return "no object " + argument + "\n";
@@ -50,24 +50,28 @@ namespace Example
 				case "click": Host.Click(target, 0); break;
 				case "rclick": Host.Click(target, 1); break;
 				case "hover":
-					target.SendMessage("OnMouseEnter");
+					Host.Hover(target, true);
 					target.GetComponent<UnityEngine.EventSystems.EventTrigger>()?.OnPointerEnter(new UnityEngine.EventSystems.BaseEventData());
 					break;
 				case "leave":
-					target.SendMessage("OnMouseExit");
+					Host.Hover(target, false);
 					target.GetComponent<UnityEngine.EventSystems.EventTrigger>()?.OnPointerExit(new UnityEngine.EventSystems.BaseEventData());
 					break;
-				case "press":
-					Button button = target.GetComponent<Button>();
-					if (button != null && button.IsActive() && button.IsInteractable()) button.onClick.Invoke();
-					else Console.Write(target.name + " is not an interactable button\n");
-					break;
-				case "toggle": target.GetComponent<Toggle>().isOn = !target.GetComponent<Toggle>().isOn; break;
-				case "slide": target.GetComponent<Slider>().value = float.Parse(rest, CultureInfo.InvariantCulture); break;
-				case "type": Host.TypeText(target.GetComponent<InputField>(), rest); break;
+				case "press": if (Usable(target.GetComponent<Button>(), target)) target.GetComponent<Button>().onClick.Invoke(); break;
+				case "toggle": if (Usable(target.GetComponent<Toggle>(), target)) target.GetComponent<Toggle>().isOn = !target.GetComponent<Toggle>().isOn; break;
+				case "slide": if (Usable(target.GetComponent<Slider>(), target)) target.GetComponent<Slider>().value = float.Parse(rest, CultureInfo.InvariantCulture); break;
+				case "type": if (Usable(target.GetComponent<InputField>(), target)) Host.TypeText(target.GetComponent<InputField>(), rest); break;
 				default: return false;
 			}
 			return true;
+		}
+
+		// a control that the player can use: shown and interactable
+		static bool Usable<T>(T control, GameObject target) where T : Selectable
+		{
+			if (control != null && control.IsActive() && control.IsInteractable()) return true;
+			Console.Write(target.name + " is not an interactable " + typeof(T).Name.ToLowerInvariant() + "\n");
+			return false;
 		}
 
 		/// An object by its path from a root ("Canvas/Panel/OK"), active or not.
@@ -100,11 +104,15 @@ namespace Example
 			if (!g.activeInHierarchy) return;
 			sb.Append(new string(' ', depth * 2)).Append(g.name);
 			if (depth == 0) sb.Append(" @").Append(((Vector2)g.transform.position).ToString());
+			else if (g.transform.position.z != g.transform.parent.position.z) // a picture before or behind its parent
+				sb.Append(" z=").Append(g.transform.position.z.ToString(CultureInfo.InvariantCulture));
 			foreach (Component c in g.GetComponents<Component>())
 			{
-				if (c is Text t && t.enabled) sb.Append(" \"").Append(t.text.Replace("\n", "\\n")).Append('"');
-				else if (c is Image i && i.enabled && (i.sprite || i.fillAmount < 1))
-					sb.Append(" [").Append(i.sprite ? i.sprite.name : "-").Append(i.fillAmount < 1 ? " " + i.fillAmount.ToString("F2", CultureInfo.InvariantCulture) : "").Append(']');
+				if (c is Text t && t.enabled) sb.Append(" \"").Append(t.text.Replace("\n", "\\n")).Append('"').Append(Tint(t));
+				else if (c is Image i && i.enabled && (i.sprite || i.fillAmount < 1 || i.color != Color.white))
+					sb.Append(" [").Append(i.sprite ? i.sprite.name : "-").Append(i.fillAmount < 1 ? " " + i.fillAmount.ToString("F2", CultureInfo.InvariantCulture) : "").Append(']').Append(Tint(i));
+				else if (c is Animator m && m.isActiveAndEnabled && m.runtimeAnimatorController != null && !(g.GetComponent<Renderer>() is Renderer r && !r.enabled))
+					sb.Append(" :").Append(Host.AnimatorState(m)); // what it plays, where it is seen
 				else if (c is SpriteRenderer s && s.enabled) sb.Append(" (").Append(s.sprite ? s.sprite.name : "-").Append(')');
 				else if (c is Button b) sb.Append(b.interactable ? " <button>" : " <button off>");
 				else if (c is Toggle o) sb.Append(o.isOn ? " [x]" : " [ ]");
@@ -115,5 +123,9 @@ namespace Example
 			sb.Append('\n');
 			foreach (Transform child in g.transform) Show(child.gameObject, depth + 1, sb);
 		}
+
+		// a text's or a picture's colour, where it is not white
+		static string Tint(Graphic g) => g.color == Color.white ? string.Empty
+			: " #" + string.Concat(new[] { g.color.r, g.color.g, g.color.b, g.color.a }.Select(v => ((int)Math.Round(v * 255)).ToString("X2")));
 	}
 }

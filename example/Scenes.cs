@@ -141,7 +141,9 @@ namespace Example
 			// the players
 			Panel players = Panel("Players", canvas, main, true);
 			NewPlayerControl control = players.gameObject.AddComponent<NewPlayerControl>();
-			players.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(4, 3);
+			BoxCollider2D rows = players.gameObject.AddComponent<BoxCollider2D>(); // over the names
+			rows.size = new Vector2(4, 3.5f);
+			rows.offset = new Vector2(0, 0.75f);
 			control.main = menu;
 			control.playerNameOnButton = menu.playerName;
 			for (int i = 0; i < 6; i++) control.textFields.Add(Label("Name" + i, players.transform, 0, 2 - i * 0.5f, string.Empty));

@@ -34,6 +34,9 @@ namespace Tests
 			Button button = Get<Button>(Skills + "FAST_SPEED");
 			GameObject fast = Worker(0).transform.Find("fast_particle").gameObject;
 			Assert.False(fast.activeSelf);
+			Do("hover " + Skills + "FAST_SPEED");
+			Assert.Equal("Faster workers", Get<Text>("LevelCanvas/Bubble/Title").text);
+			Do("leave " + Skills + "FAST_SPEED");
 
 			Do("press " + Skills + "FAST_SPEED");
 			Assert.Equal(20, Count("cola"));
