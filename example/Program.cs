@@ -57,21 +57,22 @@ namespace Example
 					Host.Hover(target, false);
 					target.GetComponent<UnityEngine.EventSystems.EventTrigger>()?.OnPointerExit(new UnityEngine.EventSystems.BaseEventData());
 					break;
-				case "press": if (Usable(target.GetComponent<Button>(), target)) target.GetComponent<Button>().onClick.Invoke(); break;
-				case "toggle": if (Usable(target.GetComponent<Toggle>(), target)) target.GetComponent<Toggle>().isOn = !target.GetComponent<Toggle>().isOn; break;
-				case "slide": if (Usable(target.GetComponent<Slider>(), target)) target.GetComponent<Slider>().value = float.Parse(rest, CultureInfo.InvariantCulture); break;
-				case "type": if (Usable(target.GetComponent<InputField>(), target)) Host.TypeText(target.GetComponent<InputField>(), rest); break;
+				case "press": Usable<Button>(target)?.onClick.Invoke(); break;
+				case "toggle": if (Usable<Toggle>(target) is Toggle toggle) toggle.isOn = !toggle.isOn; break;
+				case "slide": if (Usable<Slider>(target) is Slider slider) slider.value = float.Parse(rest, CultureInfo.InvariantCulture); break;
+				case "type": if (Usable<InputField>(target) is InputField field) Host.TypeText(field, rest); break;
 				default: return false;
 			}
 			return true;
 		}
 
-		// a control that the player can use: shown and interactable
-		static bool Usable<T>(T control, GameObject target) where T : Selectable
+		// the object's control, if the player can use it: shown and interactable
+		static T Usable<T>(GameObject target) where T : Selectable
 		{
-			if (control != null && control.IsActive() && control.IsInteractable()) return true;
+			T control = target.GetComponent<T>();
+			if (control != null && control.IsActive() && control.IsInteractable()) return control;
 			Console.Write(target.name + " is not an interactable " + typeof(T).Name.ToLowerInvariant() + "\n");
-			return false;
+			return null;
 		}
 
 		/// An object by its path from a root ("Canvas/Panel/OK"), active or not.
