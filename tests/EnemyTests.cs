@@ -30,6 +30,11 @@ namespace Tests
 			Until(() => !first.isVisible());
 			Until(() => In(Hero, "InHome"));
 			Until(() => first.isVisible() && first.isAlive(), 1500); // back from its base's pool
+
+			int kills = CProfileManager.getProperty("enemy_kill");
+			first.HitEnemy(5);
+			first.HitEnemy(5); // a second hit in the same frame, before it dies
+			Assert.Equal(kills + 1, CProfileManager.getProperty("enemy_kill"));
 		}
 
 		[Fact]
@@ -46,6 +51,7 @@ namespace Tests
 			Assert.False(Get<SpriteRenderer>("mushrooms/marker_V").enabled);
 			Until(() => In(worker, "InHome"));
 			Assert.False(worker.transform.Find("scary_particle").gameObject.activeSelf);
+			Assert.True(worker.isWorkerInSave());
 		}
 
 		[Fact]
@@ -71,7 +77,7 @@ namespace Tests
 			Level();
 			Thing("den").GoToNextStage();
 			Program.Find("grave").SetActive(false);
-			Until(() => !Wolves.Enable && !CEnemyController.Instance.enemies_base[1].Enable, 800);
+			Until(() => !Wolves.Enable && !CEnemyController.Instance.enemies_base[1].Enable, 1400); // after the start delay and the first wait
 			Host.Step(1000);
 			Assert.Equal(1, Wolves.enemies.Count(e => e.isVisible())); // the one that was on its way
 		}
@@ -86,8 +92,16 @@ namespace Tests
 
 			CEnemy skeleton = CEnemyController.Instance.enemies_base[1].enemies[0];
 			Until(() => skeleton.isVisible());
-			Until(() => Get<SpriteRenderer>("tower/bullet").enabled);
-			Until(() => !skeleton.isAlive());
+			Tower tower = Get<Tower>("tower");
+			tower.enable(false);
+			tower.enable(true); // one firing loop still, so two shots for its two lives
+			int shots = 0;
+			for (bool shown = false; skeleton.isAlive(); Host.Step())
+			{
+				if (!shown && Get<SpriteRenderer>("tower/bullet").enabled) shots++;
+				shown = Get<SpriteRenderer>("tower/bullet").enabled;
+			}
+			Assert.Equal(2, shots);
 			Host.Step(2);
 			Assert.True(skeleton.transform.Find("image_death").gameObject.activeSelf);
 			Until(() => !skeleton.isVisible());

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Threading.Tasks;
 using Example;
 using game;
 using UnityEngine;
@@ -27,6 +28,12 @@ namespace Tests
 			waypoints.getPoint(3).setDanger(true);
 			Assert.Equal(new List<int> { 0, 1, 2, 4, 5 }, waypoints.getPath(0, 5));
 			Assert.Equal(2, waypoints.isRoadDanger(0, 5));
+
+			Point lone = new Point(new Vector3(9, 9), waypoints.points.Count); // no road reaches it
+			waypoints.points.Add(lone);
+			Task<List<int>> path = Task.Run(() => waypoints.getPath(0, lone.point_number));
+			Assert.True(path.Wait(5000));
+			Assert.Empty(path.Result);
 		}
 
 		[Fact]

@@ -188,7 +188,7 @@ namespace game
 
 		public bool isBubbleVisible()
 		{
-			return bubble.activeSelf;
+			return bubble.activeSelf && bubble.transform.position.z == -25;
 		}
 
 		bool fillBubbleLine(ResourceList res, List<Image> images, List<Text> texts, bool isChangeColor = false)

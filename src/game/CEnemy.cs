@@ -145,7 +145,7 @@ public class CEnemy : CPeople
 	/// </summary>
 	public void HitEnemy(float damage = 1.0f)
 	{
-		if (StateMashine.GetCurrentAnimatorStateInfo(0).fullPathHash == stateDie) 
+		if (StateMashine.GetCurrentAnimatorStateInfo(0).fullPathHash == stateDie || current_HP <= 0) 
 			return;
 
 		current_HP -= damage;

@@ -82,7 +82,7 @@ public class EnemyBase
 				yield break;
 			}
 
-			yield return new WaitForSeconds(Timer);
+			yield return new WaitForSeconds(Timer + StartTimer);
 			StartTimer = 0.0f;
 			if (currentCount < MaxCount)
 			{

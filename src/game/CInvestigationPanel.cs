@@ -169,7 +169,7 @@ namespace game
             string curResResult = NotBaseResText();
 
             ResNameAndCount.text = PrefrabInvestigation.NeedNotBaseResName + ' ' + curResResult;
-            ResNameAndCount.color = curResResult[0] < curResResult[2] ? Color.red : Color.black;
+            ResNameAndCount.color = int.Parse(curResResult.Split('/')[0]) < int.Parse(curResResult.Split('/')[1]) ? Color.red : Color.black;
 
             int curIndex = 0;
             foreach (var item in PrefrabInvestigation.NeedRes)

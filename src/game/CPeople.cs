@@ -95,6 +95,7 @@ namespace game
 			isMoving = true;
 			isArrived = false;
 			peopleTarget = null;
+			isRandomMove = false;
 			if (road.Count > 1 && lastRoadPoint == road [0] && nextRoadPoint == road [1]) {
 				currentRoadIndex++;
 			}
@@ -150,7 +151,7 @@ namespace game
 
 			if (currentRoadIndex > 0 && 
 				CWaypoins.Instance.getPoint (road [currentRoadIndex-1]).position.z < 0 &&
-				CWaypoins.Instance.getPoint (road [currentRoadIndex]).position.z < 0) {
+				target_position.z < 0) {
 				transform.position = target_position;
 				return NextTargetRoad ();
 			}
@@ -169,9 +170,12 @@ namespace game
 					list_of_normal_points.Add (i);
 				}
 			}
+			if (list_of_normal_points.Count == 0) {
+				return animals_road.position;
+			}
 			var next_random_index = list_of_normal_points[Random.Range (0, list_of_normal_points.Count)];
-			road [0] = next_random_index;
-			nextRoadPoint = next_random_index;
+			road [0] = animals_road.childs[next_random_index].point_number;
+			nextRoadPoint = road [0];
 			return animals_road.childs[next_random_index].position;
 		}	
 
@@ -382,7 +386,7 @@ namespace game
 				return;
 			isMoving = !b;
 			if (isMoving) {
-				var next_position = CWaypoins.Instance.getPoint (road [currentRoadIndex]).position;
+				var next_position = road [currentRoadIndex] >= 0 ? CWaypoins.Instance.getPoint (road [currentRoadIndex]).position : finish_point_offset;
 				nextDirection (next_position);
 			}
 		}

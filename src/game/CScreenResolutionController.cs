@@ -29,7 +29,7 @@ namespace game
 
 		public bool IsFailWindowed
 		{
-			get { return Screen.currentResolution.width <= windowedWidth && Screen.currentResolution.height <= windowedHeight; }
+			get { return Screen.currentResolution.width <= windowedWidth || Screen.currentResolution.height <= windowedHeight; }
 		}
 	}
 }

@@ -59,6 +59,7 @@ namespace game
 			{
 				foreach (UnityEngine.UI.Button b in cv.gameObject.GetComponentsInChildren<UnityEngine.UI.Button>(true)) 
 				{
+					b.onClick.RemoveListener (buttonClick);
 					b.onClick.AddListener (buttonClick);
 				}
 			}

@@ -46,19 +46,17 @@ namespace game
 				Debug.Log(butts.Length);
 				Debug.Log(tipButton);
 
-				tipObject = tipButton.gameObject;
 				if (!tipButton)
 				{
 					parent.ArowDeactiv();
+					return;
 				}
+				tipObject = tipButton.gameObject;
 			}
 			
 			if (tipButton)
 			{
-				tipButton.onClick.AddListener(() =>
-				{
-					decriseStopCount();
-				});
+				tipButton.onClick.AddListener(decriseStopCount);
 				isButton = true;
 			}
 
@@ -116,9 +114,17 @@ namespace game
 			stopCount--;
 			if (stopCount <= 0)
 			{
+				if (tipButton)
+					tipButton.onClick.RemoveListener(decriseStopCount);
 				parent.ArowDeactiv();
 				gameObject.SetActive(false);
 			}
+		}
+
+		void OnDestroy()
+		{
+			if (tipButton)
+				tipButton.onClick.RemoveListener(decriseStopCount);
 		}
 
 		void Update()
@@ -127,6 +133,7 @@ namespace game
 			{
 				if(tipObjectName != string.Empty)
 					Debug.Log("Err "+ tipObjectName);
+				return;
 			}
 			self.enabled = isShow && tipObject.activeInHierarchy;
 			upAndDown();

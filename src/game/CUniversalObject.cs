@@ -243,7 +243,7 @@ public class CUniversalObject : MonoBehaviour
 		{// если объект нуждается в многих работниках
 			if(freeMarker >= st.Workers.Length)return;
 			// ярлык прихода к работе
-			CUnitController.Instance.addWorkerTarget(this, st.Workers [freeMarker].workerType,Offsets[freeMarker], E_PEOPLE_TYPE.E_TIME);
+			CUnitController.Instance.addWorkerTarget(this, st.Workers [freeMarker].workerType,Offsets[Mathf.Min(freeMarker, Offsets.Count - 1)], E_PEOPLE_TYPE.E_TIME);
 		}
 		else
 		{ 
@@ -252,7 +252,7 @@ public class CUniversalObject : MonoBehaviour
 			for (int i = 0; i < st.Workers.Length; i++)
 			{
 				StageNeedWorker need_worker = st.Workers [i];
-				CUnitController.Instance.addWorkerTarget(this, need_worker.workerType,Offsets[i] , E_PEOPLE_TYPE.E_TIME);
+				CUnitController.Instance.addWorkerTarget(this, need_worker.workerType,Offsets[Mathf.Min(i, Offsets.Count - 1)] , E_PEOPLE_TYPE.E_TIME);
 			}
 		}
 			this.showMarker_V(true);

@@ -129,6 +129,7 @@ public class CWaypoins : MonoBehaviour
 		foreach (Point p in points)
 		{
 			p.search_type = -1;
+			p.search_parent = null;
 		}
 
 		//список текущих точек

@@ -76,7 +76,7 @@ namespace game
 
         public bool isWorkerInSave()
         {
-            return StateMashine.GetCurrentAnimatorStateInfo(0).fullPathHash == stateInHome;
+            return StateMashine.GetCurrentAnimatorStateInfo(0).shortNameHash == stateInHome;
         }
 
         public AnimatorStateInfo getCurrentStateInfo()

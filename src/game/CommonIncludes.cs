@@ -49,7 +49,7 @@ public class CommonIncludes : MonoBehaviour {
 
     public static Sprite LoadNewSprite(string FilePath, float PixelsPerUnit = 100.0f, bool isMinimazed=false) {
         // Load a PNG or JPG image from disk to a Texture2D, assign this texture to a new sprite and return its reference
-        Sprite NewSprite = new Sprite();
+        Sprite NewSprite = null;
         if (!File.Exists(FilePath)) return null;
         byte[] PngBytes = System.IO.File.ReadAllBytes(FilePath);
         Texture2D m_texture = new Texture2D(4, 4, TextureFormat.DXT1, isMinimazed);

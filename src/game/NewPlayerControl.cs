@@ -276,9 +276,9 @@ public class NewPlayerControl : MonoBehaviour {
 		
 		float dy = (textFields[0].transform.position.y - textFields[textFields.Count - 1].transform.position.y) / (textFields.Count - 1);
 		int itemIndex = (int)(((textFields[0].transform.position.y + (dy / 2.0f)) - mouseWorldPoint.y) / dy);
-		if(itemIndex<0) itemIndex = 0;
-		
 		if(itemIndex>=playersNames.Count) itemIndex=playersNames.Count-1;
+		
+		if(itemIndex<0) itemIndex = 0;
 		
 		setActiveIndex( itemIndex );
     }

@@ -57,7 +57,7 @@ public class SettingsPanelControl : MonoBehaviour {
         isChangeVideoMode = false;
         var controller = CScreenResolutionController.Instance;
         if (controller.IsFailWindowed) {
-            controller.IsFullScreen = false;
+            controller.IsFullScreen = true;
             full_screen_button.isOn = true;
         } else {
             controller.IsFullScreen = full_screen_button.isOn;

@@ -24,6 +24,7 @@ namespace game
         private Bounds radar_zone;
 
         private search_delegate searchTarget;
+        private Coroutine firing;
 
         void Start ()
         {
@@ -43,7 +44,7 @@ namespace game
             
             if(tower_enabled)
             {
-                StartCoroutine(fire());
+                firing = StartCoroutine(fire());
             }
         }
 
@@ -57,11 +58,12 @@ namespace game
             tower_enabled = b;
             if (tower_enabled)
             {
-                StartCoroutine(fire());
+                firing = StartCoroutine(fire());
             }
             else
             {
-                StopCoroutine(fire());
+                StopCoroutine(firing);
+                bullet.GetComponent<SpriteRenderer>().enabled = false;
             }
         }
 

@@ -108,6 +108,8 @@ namespace UnityEngine
 		public Vector2 pivot { get; private set; }
 		public float pixelsPerUnit { get; private set; } = 100;
 
+		Sprite() { } // as in Unity, made only through Create
+
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100) =>
 			new Sprite { texture = texture, rect = rect, pivot = pivot, pixelsPerUnit = pixelsPerUnit };
 	}
