@@ -81,15 +81,15 @@ public class CBird_3D : MonoBehaviour
         }
 
         Debug.Log(start);
-        Debug.Log(second);
+        Debug.Log(first);
         Debug.Log(end);
 
         start.z = stableZ;
         end.z = stableZ;
-        second.z = stableZ;
+        first.z = stableZ;
 
         _transform.position = start;
-        interpolation.StartInterpolating(new Vector3[] { start, second, end }, new[] { speed, speed });
+        interpolation.StartInterpolating(new Vector3[] { start, first, end }, new[] { speed, speed });
     }
 
     private Vector3 randomOutCamPosition()

@@ -55,7 +55,7 @@ public class Interpolation : MonoBehaviour
         else
         {
             float newlength = (dots[1]-dots[0]).magnitude;
-            float deltaLength = (oldLength + newlength);
+            float deltaLength = (oldLength + newlength) * 2;
             Vector3 difv = dots[2]-dots[dots.Length-2];
 
             AllDots[AllDots.Length-2] = dots[0]-(oldLength / deltaLength)*difv;

@@ -64,13 +64,13 @@ public class MapDiary : MonoBehaviour {
 
 		game.CSoundManager.StartSound (this, audioSource, BookClip, 0);
 
-		if (DiaryPages [index]||Investigations[index])
+		if ((index < DiaryPages.Count && DiaryPages [index]) || (index < Investigations.Count && Investigations[index]))
 		{
 			curentIndex = index;
 
 			string tempStr = index > 48 ? (index - 48) + "B" : index.ToString ();
 			Level.text = game.TextReplaceController.getTextWithParameter<string>("Level", tempStr);
-			if(DiaryPages [index])
+			if(index < DiaryPages.Count && DiaryPages [index])
 			{
 				openPage (DiaryPages [index]);
 			}

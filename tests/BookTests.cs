@@ -72,6 +72,7 @@ namespace Tests
 		public void J32_TheDiaryTurnsItsPages()
 		{
 			Map();
+			Get<MapDiary>("Canvas/Diary").DiaryPages.RemoveAt(3); // fewer pages than investigations
 			Do("press Canvas/Diary_button"); // map cheats: every page is open
 			Assert.Equal("Level 3", Text("Canvas/Diary/Level"));
 			Assert.Equal("The old map", Text("Canvas/Diary/Name"));
