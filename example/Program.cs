@@ -32,9 +32,9 @@ namespace Example
 			string argument = words.Length > 1 ? words[1] : string.Empty;
 			string rest = words.Length > 2 ? words[2] : string.Empty;
 			if (words[0] == "show") return Show();
-			if (words[0] == "step") { Host.Step(int.Parse(argument)); return string.Empty; }
+			if (words[0] == "step") { if (!int.TryParse(argument, out int frames)) return "no number of frames " + argument + "\n"; Host.Step(frames); return string.Empty; }
 			if (words[0] == "load") { SceneManager.LoadScene(argument); Host.Step(2); return string.Empty; } // built, then started
-			if (words[0] == "key") { Host.Press(Enum.Parse<KeyCode>(argument)); Host.Step(); return string.Empty; }
+			if (words[0] == "key") { if (!Enum.TryParse(argument, out KeyCode key)) return "no key " + argument + "\n"; Host.Press(key); Host.Step(); return string.Empty; }
 			GameObject target = Find(argument);
 			if (target == null) return "no object " + argument + "\n";
 			try { if (!Act(words[0], target, rest)) return "unknown command " + words[0] + "\n"; }
@@ -51,11 +51,11 @@ namespace Example
 				case "rclick": Host.Click(target, 1); break;
 				case "hover":
 					Host.Hover(target, true);
-					target.GetComponent<UnityEngine.EventSystems.EventTrigger>()?.OnPointerEnter(new UnityEngine.EventSystems.BaseEventData());
+					target.GetComponent<UnityEngine.EventSystems.EventTrigger>()?.OnPointerEnter(null); // pointer data that no handler reads
 					break;
 				case "leave":
 					Host.Hover(target, false);
-					target.GetComponent<UnityEngine.EventSystems.EventTrigger>()?.OnPointerExit(new UnityEngine.EventSystems.BaseEventData());
+					target.GetComponent<UnityEngine.EventSystems.EventTrigger>()?.OnPointerExit(null);
 					break;
 				case "press": Usable<Button>(target)?.onClick.Invoke(); break;
 				case "toggle": if (Usable<Toggle>(target) is Toggle toggle) toggle.isOn = !toggle.isOn; break;
