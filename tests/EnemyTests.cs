@@ -106,6 +106,11 @@ namespace Tests
 			Assert.True(skeleton.transform.Find("image_death").gameObject.activeSelf);
 			Until(() => !skeleton.isVisible());
 			Assert.False(skeleton.transform.Find("image_death").gameObject.activeSelf);
+
+			Until(() => skeleton.isVisible() && Get<SpriteRenderer>("tower/bullet").enabled, 1500); // back from the pool
+			Object.Destroy(skeleton.gameObject); // gone while the bullet flies
+			Host.Step(40);
+			Assert.False(Get<SpriteRenderer>("tower/bullet").enabled);
 		}
 
 		[Fact]

@@ -79,7 +79,7 @@ namespace game
 
                     float fly_timer = 0.5f;
                     float elapsed_time = 0f;
-                    while (elapsed_time < fly_timer)
+                    while (elapsed_time < fly_timer && target)
                     {
                         elapsed_time += Time.deltaTime;
                         Vector3 target_position = target.transform.position;
@@ -88,11 +88,11 @@ namespace game
                         yield return new WaitForEndOfFrame();
                     }
 
-                    if (target.GetComponent<CWorker>())
+                    if (target && target.GetComponent<CWorker>())
                     {
                         target.GetComponent<CWorker>().ScareMe();
                     }
-                    else if (target.GetComponent<CEnemy>())
+                    else if (target && target.GetComponent<CEnemy>())
                     {
                         target.GetComponent<CEnemy>().HitEnemy(damage);
                     }

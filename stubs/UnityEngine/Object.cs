@@ -17,6 +17,8 @@ namespace UnityEngine
 		void OnAfterDeserialize();
 	}
 
+	public class MissingReferenceException : Exception { public MissingReferenceException(string message) : base(message) { } }
+
 	public class Object
 	{
 		internal bool destroyed;
@@ -151,7 +153,8 @@ namespace UnityEngine
 	public class Component : Object
 	{
 		public GameObject gameObject { get; internal set; }
-		public Transform transform => gameObject.transform;
+		public Transform transform => !destroyed ? gameObject.transform
+			: throw new MissingReferenceException("The object of type '" + GetType().Name + "' has been destroyed but you are still trying to access it.");
 		public override string name { get => gameObject != null ? gameObject.name : base.name; set { if (gameObject != null) gameObject.name = value; else base.name = value; } }
 		public T GetComponent<T>() => gameObject.GetComponent<T>();
 		public Component GetComponent(Type type) => gameObject.GetComponent(type);
