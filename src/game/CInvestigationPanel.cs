@@ -169,7 +169,8 @@ namespace game
             string curResResult = NotBaseResText();
 
             ResNameAndCount.text = PrefrabInvestigation.NeedNotBaseResName + ' ' + curResResult;
-            ResNameAndCount.color = int.Parse(curResResult.Split('/')[0]) < int.Parse(curResResult.Split('/')[1]) ? Color.red : Color.black;
+            string[] counts = curResResult.Split('/');
+            ResNameAndCount.color = int.Parse(counts[0]) < int.Parse(counts[1]) ? Color.red : Color.black;
 
             int curIndex = 0;
             foreach (var item in PrefrabInvestigation.NeedRes)
