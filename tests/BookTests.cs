@@ -21,7 +21,7 @@ namespace Tests
 		static string Text(string path) => Get<Text>(path).text;
 
 		[Fact]
-		public void J31_AwardsShowTheirLevelAndTheirTip()
+		public void AwardsShowTheirLevelAndTheirTip()
 		{
 			FirstPlayer();
 			CProfileManager.setCommonProperty("workers_ready", 6);
@@ -69,7 +69,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J32_TheDiaryTurnsItsPages()
+		public void TheDiaryTurnsItsPages()
 		{
 			Map();
 			Get<MapDiary>("Canvas/Diary").DiaryPages.RemoveAt(3); // fewer pages than investigations
@@ -92,7 +92,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J33_TheNpcBookShowsEachPerson()
+		public void TheNpcBookShowsEachPerson()
 		{
 			Map();
 			Do("press Canvas/Npc_button");
@@ -108,7 +108,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J34_TheGuideShowsALevelsScreenAndTexts()
+		public void TheGuideShowsALevelsScreenAndTexts()
 		{
 			Map();
 			Do("press Canvas/Guide_button");

@@ -14,7 +14,7 @@ namespace Tests
 		static Color Tint(string path) => Get<SpriteRenderer>(path).material.GetColor(Shader.PropertyToID("_TintColor"));
 
 		[Fact]
-		public void J35_TheBirdFliesPassesFromOutsideTheView()
+		public void TheBirdFliesPassesFromOutsideTheView()
 		{
 			Start(Scenes.Map);
 			Interpolation flight = Get<Interpolation>("bird");
@@ -48,7 +48,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J36_WaterAnimatesAndTheFishermanChoosesAtRandom()
+		public void WaterAnimatesAndTheFishermanChoosesAtRandom()
 		{
 			Start(Scenes.Map);
 			Material water = Get<SpriteRenderer>("water").material;
@@ -102,7 +102,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J37_SpritesLoadFromPngAndJpegFiles()
+		public void SpritesLoadFromPngAndJpegFiles()
 		{
 			Sprite png = CommonIncludes.LoadNewSprite("data/blue.png");
 			Assert.Equal(5, png.texture.width);

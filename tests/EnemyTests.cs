@@ -14,7 +14,7 @@ namespace Tests
 		static CHero Hero => Get<CHero>("hero");
 
 		[Fact]
-		public void J30_TheHeroFightsTheWolfItIsSentTo()
+		public void TheHeroFightsTheWolfItIsSentTo()
 		{
 			Level();
 			CEnemy first = Wolves.enemies[0], second = Wolves.enemies[1];

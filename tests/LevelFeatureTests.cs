@@ -25,7 +25,7 @@ namespace Tests
 		static bool Shown(string hint) => Program.Find("Tutorial/" + hint + "/background").activeSelf;
 
 		[Fact]
-		public void J20_ASkillTakesColaWorksForItsTimeAndCostsMoreAfter()
+		public void ASkillTakesColaWorksForItsTimeAndCostsMoreAfter()
 		{
 			Level();
 			Assert.Equal(new[] { 0f, 1f, 2f, 3f }, new[] { "FAST_SPEED", "MORE_RES", "PLUS_WORKER", "FREEZE" }
@@ -77,7 +77,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J21_CraftingStopsTimeAndTurnsItemsIntoAnother()
+		public void CraftingStopsTimeAndTurnsItemsIntoAnother()
 		{
 			Level();
 			CLevelController.Instance.EnoughAndConsiderPrice(Some("food", 8));
@@ -102,7 +102,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J22_TheInvestigationOpensWithItsItemsAndGivesItsReward()
+		public void TheInvestigationOpensWithItsItemsAndGivesItsReward()
 		{
 			Level();
 			Assert.Equal("0/1", Get<Text>("LevelCanvas/QuestHolder/QuestImage/QuestText").text);
@@ -131,7 +131,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J25_TheWorkshopWorksTheBagsBroughtToItsDoor()
+		public void TheWorkshopWorksTheBagsBroughtToItsDoor()
 		{
 			Level();
 			CUniversalObject workshop = Thing("workshop");
@@ -160,7 +160,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J26_TheWellMakesTheYoungTreeGrow()
+		public void TheWellMakesTheYoungTreeGrow()
 		{
 			Level();
 			CUniversalObject young = Thing("youngtree");
@@ -172,7 +172,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J27_TheTutorialLeadsHintByHintAndCanBeSkipped()
+		public void TheTutorialLeadsHintByHintAndCanBeSkipped()
 		{
 			Level();
 			Host.Step(3);
@@ -210,7 +210,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J28_TheLevelsDialogThenMonologuesAndTheWellsDialog()
+		public void TheLevelsDialogThenMonologuesAndTheWellsDialog()
 		{
 			FirstPlayer();
 			Do("load " + Scenes.Level);

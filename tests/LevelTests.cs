@@ -34,7 +34,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J14_AWorkerFetchesTheTreesWood()
+		public void AWorkerFetchesTheTreesWood()
 		{
 			CLevelController level = Level();
 			int changes = 0;
@@ -109,7 +109,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J15_RefusalsAndACancelledOrder()
+		public void RefusalsAndACancelledOrder()
 		{
 			Level();
 			Do("click well"); // no stone
@@ -137,7 +137,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J16_ATimedStageRunsByItselfWithItsEvents()
+		public void ATimedStageRunsByItselfWithItsEvents()
 		{
 			Level();
 			CUniversalObject bush = Thing("bush");
@@ -169,7 +169,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J17_TheStoneBlocksItsRoadUntilItIsCleared()
+		public void TheStoneBlocksItsRoadUntilItIsCleared()
 		{
 			Level();
 			CWaypoins roads = CWaypoins.Instance;
@@ -206,7 +206,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J18_HiringWorkers()
+		public void HiringWorkers()
 		{
 			Level();
 			Button hire = Get<Button>("UnitController/ControllerCanvas/upgrade_button");
@@ -235,7 +235,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J19_UpgradesAndIncomeChangers()
+		public void UpgradesAndIncomeChangers()
 		{
 			Level();
 			Thing("stone").GoToNextStage();
@@ -272,7 +272,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J23_TheBubbleShowsAfterItsDelayAndFollowsTheResources()
+		public void TheBubbleShowsAfterItsDelayAndFollowsTheResources()
 		{
 			Level();
 			Transform bubble = Program.Find("LevelCanvas/Bubble").transform;
@@ -296,7 +296,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J24_AnItemThatIsNotBaseShowsInTheInventory()
+		public void AnItemThatIsNotBaseShowsInTheInventory()
 		{
 			Level();
 			CLevelController.Instance.AddResource(new ResourceList(new[] { 0, 0, 0, 3, 0 }));
@@ -312,7 +312,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J29_TheLevelEndsWithADanceAndAMedal()
+		public void TheLevelEndsWithADanceAndAMedal()
 		{
 			Level();
 			Do("press UnitController/ControllerCanvas/upgrade_button");

@@ -23,7 +23,7 @@ namespace Tests
 		static bool Active(string path) => Program.Find(path).activeInHierarchy;
 
 		[Fact]
-		public void J1_CreateAPlayer()
+		public void CreateAPlayer()
 		{
 			Start(Scenes.MainMenu);
 			Button ok = Get<Button>(Create + "OK_button");
@@ -54,7 +54,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J2_SelectAPlayer()
+		public void SelectAPlayer()
 		{
 			FirstPlayer("Ann");
 			CProfileManager.setCommonProperty("music_volume", 40);
@@ -73,7 +73,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J3_DeleteTheLastPlayer()
+		public void DeleteTheLastPlayer()
 		{
 			FirstPlayer("Ann");
 			Do("press Canvas/MainMenu/Players_button");
@@ -89,7 +89,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J4_ADamagedProfileIsRemovedWithAMessage()
+		public void ADamagedProfileIsRemovedWithAMessage()
 		{
 			FirstPlayer("Ann");
 			File.AppendAllText(Path.Combine(DataPath, "Ann.xml"), " ");
@@ -104,7 +104,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J5_DifficultyIsSavedAndLoaded()
+		public void DifficultyIsSavedAndLoaded()
 		{
 			FirstPlayer("Ann");
 			Do("press Canvas/MainMenu/Players_button");
@@ -125,7 +125,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J6_PlayOpensTheGameModeFirstThenTheMap()
+		public void PlayOpensTheGameModeFirstThenTheMap()
 		{
 			FirstPlayer("Ann");
 			Do("press Canvas/MainMenu/Play_button");
@@ -142,7 +142,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J7_EscapeClosesThePanelAndGivesItsParentTheButtons()
+		public void EscapeClosesThePanelAndGivesItsParentTheButtons()
 		{
 			FirstPlayer("Ann");
 			Do("press Canvas/MainMenu/Settings_button");
@@ -154,7 +154,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J8_Settings()
+		public void Settings()
 		{
 			FirstPlayer("Ann");
 			Do("press Canvas/MainMenu/Settings_button");
@@ -190,7 +190,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J9_Quit()
+		public void Quit()
 		{
 			FirstPlayer("Ann");
 			Do("press Canvas/MainMenu/Quit_button");

@@ -13,7 +13,7 @@ namespace Tests
 	public class TextAndSoundTests
 	{
 		[Fact]
-		public void J10_TextsAreLocalisedAtEachSceneLoad()
+		public void TextsAreLocalisedAtEachSceneLoad()
 		{
 			FirstPlayer();
 			Assert.Equal("Play", Get<Text>("Canvas/MainMenu/Play_button/Text").text);
@@ -56,7 +56,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J11_EachSceneHasItsMusicAndEveryButtonClicks()
+		public void EachSceneHasItsMusicAndEveryButtonClicks()
 		{
 			FirstPlayer();
 			AudioSource music = Program.Find("SoundManager").GetComponents<AudioSource>()[0];
@@ -142,7 +142,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J12_TheSoundtrackPanelPlaysAndStopsTracks()
+		public void TheSoundtrackPanelPlaysAndStopsTracks()
 		{
 			FirstPlayer();
 			Host.Step();

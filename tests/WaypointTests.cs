@@ -16,7 +16,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J13_PathsGoRoundADangerWhereAnotherRoadConnects()
+		public void PathsGoRoundADangerWhereAnotherRoadConnects()
 		{
 			CWaypoins waypoints = Level(); // the stone lies on point 2
 			Assert.Equal(5, waypoints.getNearPoint(new Vector3(3.9f, 0.2f)));
