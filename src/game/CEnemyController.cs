@@ -60,7 +60,7 @@ public class EnemyBase
 
 	private void createNewEnemy(bool isActive)
 	{
-		CEnemy clone = (CEnemy)GameObject.Instantiate(enemyPrefrab);
+		CEnemy clone = GameObject.Instantiate(enemyPrefrab);
 	
 		clone.setMovePositions(PathPoints);
 		enemies.Add(clone);

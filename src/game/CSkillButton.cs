@@ -135,7 +135,7 @@ namespace game
 			}
 
 			var text = TextReplaceController.getTextByKey (skillImage.sprite.name);
-			var bubble_info = new BubbleInfo (text, (Vector2)transform.position, need_resource);
+			var bubble_info = new BubbleInfo (text, transform.position, need_resource);
 			bubble_info.deltaTime = 0.01f;
 			CLevelController.Instance.Bubble.ShowBubble (bubble_info);
 			skillImage.color = Color.yellow;

@@ -141,8 +141,8 @@ namespace game
 			// Загрузим настройки
 			if (CProfileManager.isExist ()) 
 			{
-				soundVolume = (float)CProfileManager.getCommonProperty("sound_volume") / 100f; 
-				musicVolume = (float)CProfileManager.getCommonProperty("music_volume") / 100f; 
+				soundVolume = CProfileManager.getCommonProperty("sound_volume") / 100f; 
+				musicVolume = CProfileManager.getCommonProperty("music_volume") / 100f; 
 			}
 			
 			startSceneMusic();
@@ -199,7 +199,7 @@ namespace game
 			}
 		else if (CLevelConfig.Instance)
 			{
-				LEVEL_MUSIC_TYPE type = (LEVEL_MUSIC_TYPE)CLevelConfig.Instance.music;
+				LEVEL_MUSIC_TYPE type = CLevelConfig.Instance.music;
 				if (type == LEVEL_MUSIC_TYPE.NONE) {
 					type = (LEVEL_MUSIC_TYPE)Random.Range(1,4);
 				}

@@ -136,7 +136,7 @@ namespace game
 			{
 				pos = getCastleWorkerOffset(i);
 				
-				CWorker worker = (CWorker)Instantiate(WorkerPrefrab);
+				CWorker worker = Instantiate(WorkerPrefrab);
 				worker.transform.position = pos;
 				worker.setHomePoint(pos);
 				worker.setCurrentPosition(pos);

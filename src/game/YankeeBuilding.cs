@@ -160,7 +160,7 @@ namespace game
                     yield return new WaitForEndOfFrame();
                 }
 
-                float prod = (float)products.Dequeue();
+                float prod = products.Dequeue();
                 current_timer = 0;
                 ResourceList income_res = new ResourceList();
                 income_res.Add(resource, (int)(prod * inc_ratio));
