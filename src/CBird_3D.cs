@@ -49,7 +49,6 @@ public class CBird_3D : MonoBehaviour
 
         var v3 = interpolation.CurentSpeed;
         var xRot = Quaternion.FromToRotation(Vector3.left, new Vector3(v3.x,0, v3.y*sqrt2));
-        var yRot = Quaternion.FromToRotation(Vector3.down, interpolation.CurentAcceliration + Vector3.down );
 
         _transform.localRotation = xRot;
     }

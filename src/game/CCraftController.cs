@@ -111,15 +111,14 @@ namespace game
 
 		public void pressCreateObjectButton(int index)
 		{
-			int craft_index = index;
-			if (craft_index < 0 || craft_index >= craft_objects.Count)
+			if (index < 0 || index >= craft_objects.Count)
 				return;
-			CCraftConfig temp_craft_object = craft_objects[craft_index];
+			CCraftConfig temp_craft_object = craft_objects[index];
 			if (!CLevelController.Instance.EnoughAndConsiderPrice(temp_craft_object.NeedObject))
 				return;
 			CInGameAwards.Instance.addProgress("craft_ready", 1);
 			ResourceList inventoryGetObject = new ResourceList();
-			inventoryGetObject.Add(craft_objects[craft_index].Sprite, craft_objects[craft_index].CraftCount);
+			inventoryGetObject.Add(temp_craft_object.Sprite, temp_craft_object.CraftCount);
 			CLevelController.Instance.AddResource(inventoryGetObject);
 
 			calculateAllCraftObjects();

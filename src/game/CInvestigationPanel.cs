@@ -214,7 +214,6 @@ namespace game
         {
             CSoundManager.StartSound(this, audioSource, OpenClip, 0);
 
-            var defautScale = Vector3.one;
             t = -1f / 3f;
             float minScale = 0.00999999f;
             float endScale = -0.014999986f;

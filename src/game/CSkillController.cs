@@ -26,7 +26,6 @@ namespace game
 		void Awake ()
 		{
 			var skills_in_level = FindObjectOfType <CLevelConfig> ().skills;
-			int _skillsCount = skills_in_level.Count;
 			skills = new List<E_SKILL_TYPE> (4);
 			skills.Add (E_SKILL_TYPE.E_SKILL_FAST_SPEED);
 			skills.Add (E_SKILL_TYPE.E_SKILL_MORE_RES);
@@ -54,7 +53,7 @@ namespace game
 				_SkillButton.transform.localScale = new Vector3 (1, 1, 1);
 				_SkillButton.transform.localPosition = buttonPosition;
 				buttonPosition.x += distance;
-				_SkillButton.setParametrs (activeSkillSprites [SKILL_TYPE], skillPress, getFuncName (skills [i]), SkillNeedColla [i], SkillActiveTime [(int)skills [i]]);
+				_SkillButton.setParametrs (activeSkillSprites [SKILL_TYPE], skillPress, getFuncName (skills [i]), SkillNeedColla [i], SkillActiveTime [SKILL_TYPE]);
 				if (getFuncName (skills [i]) == "SKILL_RANDOM_RES") {
 					random_res_position = GetComponent <RectTransform> ().localPosition + _SkillButton.GetComponent <RectTransform> ().anchoredPosition3D;
 				}

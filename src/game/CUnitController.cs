@@ -67,10 +67,7 @@ namespace game
 
 		void Awake()
 		{
-			Vector3 pos = transform.position;
 			worker_targets = new List<WorkerTarget>(10);
-
-			pos.z = 5;
 
 			GameObject workersObject = CommonIncludes.getChildGameObject(gameObject, "workers");
 			workerIcons = new List<CImageHolder>();
@@ -220,7 +217,6 @@ namespace game
 			CInGameAwards.Instance.addProgress("workers_ready", 1);
 
 			Vector3 pos = getCastleWorkerOffset(workersCount);
-			GameObject go = CommonIncludes.getChildGameObject(gameObject, "waypoint");
 			_road_worker.setHomePoint(pos);
 
 			workers[workersCount] = _road_worker;

@@ -20,8 +20,6 @@ namespace game
 
         public bool isInactiv = true;
 
-        private bool tmp_b = true;
-
         private CUniversalObject target;
 
         private ResourceList bag = null;
