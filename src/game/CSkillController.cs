@@ -112,7 +112,7 @@ namespace game
 		private IEnumerator SKILL_SPEED_UP ()
 		{
 			CUnitController.Instance.speedUp (1.5f);
-			yield return new WaitForSeconds (activeTimeWithBonus(SkillActiveTime [0]));
+			yield return new WaitForSeconds (activeTimeWithBonus(SkillActiveTime [(int)E_SKILL_TYPE.E_SKILL_FAST_SPEED]));
 			CUnitController.Instance.speedUp (-1.5f);
 		}
 
@@ -132,7 +132,7 @@ namespace game
 		private IEnumerator SKILL_ADD_WORKER ()
 		{
 			CUnitController.Instance.MagickWorkerSetActiv (true);
-			yield return new WaitForSeconds (activeTimeWithBonus(SkillActiveTime [3]));
+			yield return new WaitForSeconds (activeTimeWithBonus(SkillActiveTime [(int)E_SKILL_TYPE.E_SKILL_PLUS_WORKER]));
 			CUnitController.Instance.MagickWorkerSetActiv (false);
 		}
 
@@ -148,7 +148,7 @@ namespace game
 			for (int i = 0; i < resourcesSet.Length; i++) {
 				CLevelController.Instance.addBonusIncomeResource (ResourceList.BaseResources [resourcesSet [i]], addCount);
 			}
-			yield return new WaitForSeconds (SkillActiveTime [4]);
+			yield return new WaitForSeconds (SkillActiveTime [(int)E_SKILL_TYPE.E_SKILL_MORE_RES]);
 			for (int i = 0; i < resourcesSet.Length; i++) {
 				CLevelController.Instance.addBonusIncomeResource (ResourceList.BaseResources [resourcesSet [i]], -addCount);
 			}

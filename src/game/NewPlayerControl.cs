@@ -178,7 +178,7 @@ public class NewPlayerControl : MonoBehaviour {
             string player = CProfileManager.GetString(key + i, string.Empty);
 
             // безопасновть
-            if (CProfileManager.checkProfile(player) == 0)
+            if (CProfileManager.checkProfile(player) == (int)READ_PROFILE_RESULT.SUCCESS)
             {
                 playersNames.Add(player);
             }
