@@ -70,10 +70,10 @@ public class CBird_3D : MonoBehaviour
     {
         Vector3 start = randomOutCamPosition();
         Vector3 end = randomOutCamPosition();
-        Vector3 srednia = (end - start)/2;
-        Vector3 v3 = new Vector3(srednia.y, -srednia.x) * Random.Range(0, 1f);
-        Vector3 first = start + srednia + v3;
-        Vector3 second = start + srednia - v3;
+        Vector3 halfway = (end - start)/2;
+        Vector3 v3 = new Vector3(halfway.y, -halfway.x) * Random.Range(0, 1f);
+        Vector3 first = start + halfway + v3;
+        Vector3 second = start + halfway - v3;
         if (second.sqrMagnitude < first.sqrMagnitude)
         {
             first = second;

@@ -101,9 +101,9 @@ public class GuidePanelController : MonoBehaviour {
 
 	void SetLoadedSprite(int index)
 	{
-		int v = index / StandartLevelCount;
-		int v1=(v>0?1000:0)+index%StandartLevelCount+1;
-		string levelKey = v1.ToString();
+		int levelGroup = index / StandartLevelCount;
+		int levelNumber=(levelGroup>0?1000:0)+index%StandartLevelCount+1;
+		string levelKey = levelNumber.ToString();
 
 		/// заменяем изображения
 		Sprite cashedSprite = ScreenImage.sprite;
@@ -118,12 +118,12 @@ public class GuidePanelController : MonoBehaviour {
 		GuideStrings.text = TextReplaceController.getTextThroughParametr("ToGuideString", levelKey);
 	}
 
-	private void SetGroupIndex(int v)
+	private void SetGroupIndex(int newGroupIndex)
 	{
-		if (v == groupIndex)return;
+		if (newGroupIndex == groupIndex)return;
 
 		PointerTransform.anchoredPosition = new Vector2 (float.MaxValue, 0);
-		groupIndex = v;
+		groupIndex = newGroupIndex;
 
 		RenameAllTexts ();
 	}

@@ -68,8 +68,8 @@ public class MapDiary : MonoBehaviour {
 		{
 			curentIndex = index;
 
-			string tempStr = index > 48 ? (index - 48) + "B" : index.ToString ();
-			Level.text = game.TextReplaceController.getTextWithParameter<string>("Level", tempStr);
+			string levelName = index > 48 ? (index - 48) + "B" : index.ToString ();
+			Level.text = game.TextReplaceController.getTextWithParameter<string>("Level", levelName);
 			if(index < DiaryPages.Count && DiaryPages [index])
 			{
 				openPage (DiaryPages [index]);

@@ -39,21 +39,21 @@ namespace game
 			Transform holder = gameObject.transform.Find("buttons_holder");
 			for (int i = 0; i < craft_objects.Count; i++)
 			{
-				CCraftConfig mo = craft_objects[i];
+				CCraftConfig craftObject = craft_objects[i];
 				CraftButton button = Instantiate(craft_button_prefrab);
 				buttons.Add(button);
-				button.GetComponentInChildren<Button>().gameObject.name = "craft_button_" + mo.CraftTitle;
+				button.GetComponentInChildren<Button>().gameObject.name = "craft_button_" + craftObject.CraftTitle;
 				button.transform.SetParent(holder);
 				button.transform.localScale = new Vector3(1f, 1f, 1f);
 				button.transform.localPosition = Vector3.zero;
-				button.CraftImage.sprite = mo.Sprite;
+				button.CraftImage.sprite = craftObject.Sprite;
 				button.transform.SetAsFirstSibling();
 
-				button.CraftName.text = TextReplaceController.getTextByKey(mo.CraftTitle);
+				button.CraftName.text = TextReplaceController.getTextByKey(craftObject.CraftTitle);
 				Text text = button.Self.GetComponentInChildren<Text>();
 				text.text = TextReplaceController.getText(text.text);
 				int count = 0;
-				foreach (var n in mo.NeedObject)
+				foreach (var n in craftObject.NeedObject)
 				{
 					button.ResImages[count].sprite = n.Key;
 					count++;
@@ -95,10 +95,10 @@ namespace game
 			CCraftConfig c = craft_objects[index];
 			CraftButton cb = buttons[index];
 			int count = 0;
-			foreach (var mo in c.NeedObject)
+			foreach (var need in c.NeedObject)
 			{
-				int needCount = mo.Value;
-				int inventoryCount = CLevelController.Instance.getInventoryObjectCount(mo.Key);
+				int needCount = need.Value;
+				int inventoryCount = CLevelController.Instance.getInventoryObjectCount(need.Key);
 				inventoryCount = Mathf.Min(inventoryCount, needCount);
 
 				cb.ResTexts[count].color = inventoryCount < needCount ? Color.red : Color.black;

@@ -173,11 +173,11 @@ public class CEnemy : CPeople
 
 	IEnumerator destroyUniversalEnemy()
 	{
-		CUniversalObject unverObj = gameObject.GetComponent<CUniversalObject>();
-		float time = unverObj.config.getCurrentStage().WorkTime;
-		unverObj.startWorking();
+		CUniversalObject universalObject = gameObject.GetComponent<CUniversalObject>();
+		float time = universalObject.config.getCurrentStage().WorkTime;
+		universalObject.startWorking();
 		yield return new WaitForSeconds(time);
-		unverObj.finishWorking();
+		universalObject.finishWorking();
 		yield return new WaitForSeconds(0.5f);
 	}
 

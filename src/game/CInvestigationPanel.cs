@@ -115,8 +115,8 @@ namespace game
 				isSameSpriteButtons &= firstSprite == NotBaseResImages[i].sprite;
 			}
 			if (isSameSpriteButtons) {
-				Image _temp = questResHolder.gameObject.GetComponentInParent<Image> ();
-				_temp.sprite = firstSprite;
+				Image questResImage = questResHolder.gameObject.GetComponentInParent<Image> ();
+				questResImage.sprite = firstSprite;
 			}
 
             RedColor = questResHolder.color;

@@ -72,10 +72,10 @@ public class CObjectBuildLikeUpgrade : MonoBehaviour
 
 	public void mouseEnterUpgradeButton()
 	{
-		Vector3 buttonPosins = CommonIncludes.getChildGameObject(gameObject, "Canvas").transform.position;
-		buttonPosins += new Vector3 (0.05f, 0.2f, 0.0f);
+		Vector3 buttonPosition = CommonIncludes.getChildGameObject(gameObject, "Canvas").transform.position;
+		buttonPosition += new Vector3 (0.05f, 0.2f, 0.0f);
 		Stage curentStage = self.config.getCurrentStage();
-		CLevelController.Instance.Bubble.ShowBubble(new BubbleInfo("Upgrade_building", buttonPosins, curentStage.Need.Resources, curentStage.Incom.Resources, E_PEOPLE_TYPE.E_TIME));
+		CLevelController.Instance.Bubble.ShowBubble(new BubbleInfo("Upgrade_building", buttonPosition, curentStage.Need.Resources, curentStage.Incom.Resources, E_PEOPLE_TYPE.E_TIME));
 	}
 
 	public void mouseExitButton()

@@ -160,23 +160,23 @@ namespace game
 
 		private Vector3 NextTargetRandom ()
 		{
-			var animals_road = CWaypoins.Instance.getPoint (road [0]);
+			var current_point = CWaypoins.Instance.getPoint (road [0]);
 			if(road [0] >= 0) {
 				lastRoadPoint = road [0]; 
 			}
 			var list_of_normal_points = new List<int> ();
-			for(int i = 0; i < animals_road.childs.Count; i++) { 
-				if (!animals_road.childs[i].isDanger ()) {
+			for(int i = 0; i < current_point.childs.Count; i++) { 
+				if (!current_point.childs[i].isDanger ()) {
 					list_of_normal_points.Add (i);
 				}
 			}
 			if (list_of_normal_points.Count == 0) {
-				return animals_road.position;
+				return current_point.position;
 			}
 			var next_random_index = list_of_normal_points[Random.Range (0, list_of_normal_points.Count)];
-			road [0] = animals_road.childs[next_random_index].point_number;
+			road [0] = current_point.childs[next_random_index].point_number;
 			nextRoadPoint = road [0];
-			return animals_road.childs[next_random_index].position;
+			return current_point.childs[next_random_index].position;
 		}	
 
 		public void moveFromTo (int from, int to)

@@ -46,14 +46,14 @@ namespace game
 				if (SkillNeedColla [i] <= 0) {
 					continue;
 				}
-				int SKILL_TYPE = (int)skills [i];
+				int skillIndex = (int)skills [i];
 				CSkillButton _SkillButton = Instantiate (skillButtonPrefrab);
 				_SkillButton.name = "BUTTON_" + skills [i].ToString ();
 				_SkillButton.transform.SetParent (transform, true);
 				_SkillButton.transform.localScale = new Vector3 (1, 1, 1);
 				_SkillButton.transform.localPosition = buttonPosition;
 				buttonPosition.x += distance;
-				_SkillButton.setParametrs (activeSkillSprites [SKILL_TYPE], skillPress, getFuncName (skills [i]), SkillNeedColla [i], SkillActiveTime [SKILL_TYPE]);
+				_SkillButton.setParametrs (activeSkillSprites [skillIndex], skillPress, getFuncName (skills [i]), SkillNeedColla [i], SkillActiveTime [skillIndex]);
 				if (getFuncName (skills [i]) == "SKILL_RANDOM_RES") {
 					random_res_position = GetComponent <RectTransform> ().localPosition + _SkillButton.GetComponent <RectTransform> ().anchoredPosition3D;
 				}
@@ -62,20 +62,20 @@ namespace game
 
 		void Start ()
 		{
-			var informationOMA = GetComponentInChildren <CImageHolder> ();
+			var skillCountImage = GetComponentInChildren <CImageHolder> ();
 			var _skillCount = 0;
 			for (int i = 0; i < skills.Count; i++) {
 				if (SkillNeedColla [i] > 0) {
 					_skillCount += 1;
 				}
 			}
-			informationOMA.SetSpriteByIndex (_skillCount);
-			informationOMA.GetComponent <Image> ().SetNativeSize ();
+			skillCountImage.SetSpriteByIndex (_skillCount);
+			skillCountImage.GetComponent <Image> ().SetNativeSize ();
 		}
 
-		private string getFuncName (E_SKILL_TYPE SKILL_TYPE)
+		private string getFuncName (E_SKILL_TYPE skillType)
 		{
-			switch (SKILL_TYPE) {
+			switch (skillType) {
 			case E_SKILL_TYPE.E_SKILL_FAST_SPEED:
 				return "SKILL_SPEED_UP";
 			case E_SKILL_TYPE.E_SKILL_FREEZE:

@@ -86,29 +86,29 @@ namespace game
 
 		public static void SetAllSoundPause(bool b)
 		{
-			GameObject don = Instance ? Instance.gameObject : null;
+			GameObject managerObject = Instance ? Instance.gameObject : null;
 
-			AudioSource[] sorces = FindObjectsOfType<AudioSource>();
-			foreach (AudioSource ss in sorces)
+			AudioSource[] sources = FindObjectsOfType<AudioSource>();
+			foreach (AudioSource source in sources)
 			{
-				if (ss.gameObject != don)
+				if (source.gameObject != managerObject)
 				{
-					if(b) ss.Pause();
-					else  ss.UnPause();
+					if(b) source.Pause();
+					else  source.UnPause();
 				}
 			}
 		}
 
 		public static void SetAllSoundVolume()
 		{
-			GameObject don = Instance ? Instance.gameObject : null;
+			GameObject managerObject = Instance ? Instance.gameObject : null;
 
-			AudioSource[] sorces = FindObjectsOfType<AudioSource>();
-			foreach (AudioSource ss in sorces)
+			AudioSource[] sources = FindObjectsOfType<AudioSource>();
+			foreach (AudioSource source in sources)
 			{
-				if (ss.gameObject != don)
+				if (source.gameObject != managerObject)
 				{
-					ss.volume = soundVolume;
+					source.volume = soundVolume;
 				}
 			}
 		}

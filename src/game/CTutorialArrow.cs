@@ -35,15 +35,15 @@ namespace game
 			else if (tipObjectName != string.Empty)
 			{
 				Debug.Log("Find Button Name " + tipObjectName);
-				Button[] butts = CLevelController.Instance.transform.GetComponentsInChildren<Button>(true);
-				foreach (Button b in butts)
+				Button[] buttons = CLevelController.Instance.transform.GetComponentsInChildren<Button>(true);
+				foreach (Button b in buttons)
 				{
 					if (b.name != tipObjectName)
 						continue;
 					tipButton = b;
 				}
 
-				Debug.Log(butts.Length);
+				Debug.Log(buttons.Length);
 				Debug.Log(tipButton);
 
 				if (!tipButton)

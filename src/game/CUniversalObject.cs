@@ -264,13 +264,13 @@ public class CUniversalObject : MonoBehaviour
 	}
 
 	IEnumerator mainImageJump() {
-				var A=-0.018189136F;
+				var jumpAmplitude=-0.018189136F;
               Vector3 startLocalScale = main_image.transform.localScale;
               float t = -0.5f;
               while (t<0) {
                       t += Time.deltaTime;
-                      var k=1.0f + A * Mathf.Sin(8 * Mathf.PI * t);
-                      main_image.transform.localScale = startLocalScale*k;
+                      var scale=1.0f + jumpAmplitude * Mathf.Sin(8 * Mathf.PI * t);
+                      main_image.transform.localScale = startLocalScale*scale;
                       yield return null;
               }
               main_image.transform.localScale = startLocalScale;

@@ -23,19 +23,19 @@ public class CommonIncludes : MonoBehaviour {
 
     public static GameObject getChildGameObject(GameObject fromGameObject, string withName) {
         string[] tree = withName.Split('/');
-        GameObject parrent = fromGameObject;
+        GameObject parent = fromGameObject;
         for (int i = 0; i < tree.Length; i++) {
-            Transform[] ts = parrent.transform.GetComponentsInChildren<Transform>(true);
-            foreach (Transform t in ts) if (t.gameObject.name == tree[i]) parrent = t.gameObject;
+            Transform[] ts = parent.transform.GetComponentsInChildren<Transform>(true);
+            foreach (Transform t in ts) if (t.gameObject.name == tree[i]) parent = t.gameObject;
         }
-        if (parrent.name == tree[tree.Length - 1]) return parrent;
+        if (parent.name == tree[tree.Length - 1]) return parent;
         return null;
     }
 
     public static void setAllChildVisible(GameObject _obj, bool b) {
         if (_obj.GetComponent<Renderer>()) _obj.GetComponent<Renderer>().enabled = b;
-        Component[] r = _obj.GetComponentsInChildren(typeof(Renderer));
-        foreach (Renderer rr in r) rr.enabled = b;
+        Component[] renderers = _obj.GetComponentsInChildren(typeof(Renderer));
+        foreach (Renderer childRenderer in renderers) childRenderer.enabled = b;
     }
 
     public static Color ConvertColor(int r, int g, int b, int a) {

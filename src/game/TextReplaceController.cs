@@ -56,8 +56,8 @@ public class TextReplaceController : MonoBehaviour {
         }
         TextAsset cfgText = Resources.Load<TextAsset>(configName);
 
-        string text1 = getDictionaryName(cfgText.text);
-        TextAsset textAsset = Resources.Load<TextAsset>(text1);
+        string dictionaryName = getDictionaryName(cfgText.text);
+        TextAsset textAsset = Resources.Load<TextAsset>(dictionaryName);
         return textAsset.text;
 
     }
@@ -68,10 +68,10 @@ public class TextReplaceController : MonoBehaviour {
         index = configText.IndexOf('"', index) + 1;
 
         if (index < 0) return string.Empty;
-        int enddex = configText.IndexOf(xml, index) - index;
+        int length = configText.IndexOf(xml, index) - index;
 
-        if (enddex < 0) return string.Empty;
-        return configText.Substring(index, enddex);
+        if (length < 0) return string.Empty;
+        return configText.Substring(index, length);
     }
 
     private bool getIsPellaRaCopyrightEnabled(string configText) {
@@ -79,9 +79,9 @@ public class TextReplaceController : MonoBehaviour {
         if (index < 0) return isPellaRaMode;
         index = configText.IndexOf('"', index) + 1;
         if (index < 0) return isPellaRaMode;
-        int enddex = configText.IndexOf('"', index) - index;
-        if (enddex < 0) return isPellaRaMode;
-        return configText.Substring(index, enddex).ToLower() == "true";
+        int length = configText.IndexOf('"', index) - index;
+        if (length < 0) return isPellaRaMode;
+        return configText.Substring(index, length).ToLower() == "true";
     }
 
     private void fillDictionary(string xmlText) {
@@ -183,8 +183,8 @@ public class TextReplaceController : MonoBehaviour {
         }
 
         string title = Application.productName;
-        IntPtr x = FindWindow(null, title);
-        SetWindowTextW(x, titleName);
+        IntPtr window = FindWindow(null, title);
+        SetWindowTextW(window, titleName);
     }
 
 }
