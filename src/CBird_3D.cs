@@ -34,14 +34,14 @@ public class CBird_3D : MonoBehaviour
         screenBorderLeftDown -= new Vector2(saveDistanse, saveDistanse);
         screenBorderRightUp = Camera.main.ScreenToWorldPoint(new Vector3(Screen.width, Screen.height));
         screenBorderRightUp += new Vector2(saveDistanse, saveDistanse);
-        generateRandomPass();
+        generateRandomPath();
     }
 
     void Update()
     {
         if (!interpolation.isActiv||isFarFarAway())
         {
-            generateRandomPass();
+            generateRandomPath();
             return;
         }
 
@@ -66,7 +66,7 @@ public class CBird_3D : MonoBehaviour
         return false;
     }
 
-    private void generateRandomPass()
+    private void generateRandomPath()
     {
         Vector3 start = randomOutCamPosition();
         Vector3 end = randomOutCamPosition();

@@ -19,10 +19,10 @@ public class GuidePanelController : MonoBehaviour {
 	private RectTransform PointerTransform;
 	private int TextsLength;
 	private int AllCount;
-	private int curtentIndex=10000;
+	private int currentIndex=10000;
 	private int groupIndex = -1;
 
-	private Button ButtoUp;
+	private Button ButtonUp;
 	private Button ButtonDown;
 	private Scrollbar ScrollbarVertical;
 
@@ -42,7 +42,7 @@ public class GuidePanelController : MonoBehaviour {
 		Texts = Pages.GetComponentsInChildren<Text> ();
 		PointerTransform = Pages.Find ("Pointer").GetComponent<RectTransform> ();
 
-		ButtoUp = Pages.Find ("ButtonUP").GetComponent<Button> ();
+		ButtonUp = Pages.Find ("ButtonUP").GetComponent<Button> ();
 		ButtonDown = Pages.Find ("ButtonDown").GetComponent<Button> ();
 
 		Vector2 oldPointPosition = PointerTransform.anchoredPosition;
@@ -80,19 +80,19 @@ public class GuidePanelController : MonoBehaviour {
 	{
 		if(newIndex<0)return;
 		if(newIndex>=AllCount)return;
-		if(curtentIndex==newIndex)return;
+		if(currentIndex==newIndex)return;
 
 		SetGroupIndex(newIndex / TextsLength);
 
 		PointerTransform.anchoredPosition = Texts[newIndex%TextsLength].rectTransform.anchoredPosition;
 		CurentLevel.text = Texts [newIndex % TextsLength].text;
 
-		Texts [curtentIndex % TextsLength].color = Color.black;
+		Texts [currentIndex % TextsLength].color = Color.black;
 		Texts [newIndex % TextsLength].color = Color.cyan;
 
 		SetLoadedSprite (newIndex);
 
-		curtentIndex = newIndex;
+		currentIndex = newIndex;
 
 		CSoundManager.StartSound (this, audioSource, BookClip, 0);
 
@@ -151,7 +151,7 @@ public class GuidePanelController : MonoBehaviour {
 		if(newIndex<0)return;
 		if(newIndex>=AllCount/TextsLength)return;
 
-		ButtoUp.interactable = newIndex - 1 >= 0;
+		ButtonUp.interactable = newIndex - 1 >= 0;
 		ButtonDown.interactable = newIndex + 1 < AllCount / TextsLength;
 
 		SetGroupIndex (newIndex);    

@@ -51,7 +51,7 @@ namespace Tests
 			Assert.False(Get<SpriteRenderer>("mushrooms/marker_V").enabled);
 			Until(() => In(worker, "InHome"));
 			Assert.False(worker.transform.Find("scary_particle").gameObject.activeSelf);
-			Assert.True(worker.isWorkerInSave());
+			Assert.True(worker.isWorkerSafe());
 		}
 
 		[Fact]

@@ -129,13 +129,13 @@ namespace Tests
 			Start(Scenes.MainMenu);
 			Host.Step();
 			AudioSource[] sources = Program.Find("SoundManager").GetComponents<AudioSource>();
-			CSoundManager.startCartuneSoftPlay(true);
+			CSoundManager.startCartoonSoftPlay(true);
 			Assert.Equal("cartoon_soft", sources[0].clip.name);
 			Assert.Equal("cartoon_hard", sources[2].clip.name);
 			Host.Step(250);
 			Assert.Equal(1f, sources[0].volume);
 			Assert.Equal(0f, sources[2].volume);
-			CSoundManager.startCartuneSoftPlay(false);
+			CSoundManager.startCartoonSoftPlay(false);
 			Host.Step(210);
 			Assert.Equal(0f, sources[0].volume);
 			Assert.Equal(1f, sources[2].volume);

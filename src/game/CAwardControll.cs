@@ -36,7 +36,7 @@ namespace game
 			return Levels [Levels.Count - 1] <= this.lastValue;
 		}
 
-		public string setRichedValue (int value)
+		public string setReachedValue (int value)
 		{
 			this.lastValue = value;
 
@@ -115,7 +115,7 @@ namespace game
 				item.parentStart ();
 				string awardName = item.gameObject.name;
 				int value = CProfileManager.getProperty (awardName);
-				string curValue = item.setRichedValue (value);
+				string curValue = item.setReachedValue (value);
 				if (item.isGoldMedal ()) {
 					goldMedalsCount++;
 				}
@@ -126,7 +126,7 @@ namespace game
 			}
 
 			if (goldMedalsCount >= Awards.Count - 1) {
-				Awards [0].setRichedValue (1);
+				Awards [0].setReachedValue (1);
 			}
 		}
 

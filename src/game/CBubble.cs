@@ -83,7 +83,7 @@ namespace game
 
 			brightColor = needTexts[0].color;
 			defaultColor = incomeTexts[0].color;
-			CLevelController.Instance.OnResourceCountChange.AddListener(UpdateBuble);
+			CLevelController.Instance.OnResourceCountChange.AddListener(UpdateBubble);
 			audioSource = gameObject.AddComponent<AudioSource>();
 		}
 
@@ -141,7 +141,7 @@ namespace game
 
 		}
 
-		void UpdateBuble()
+		void UpdateBubble()
 		{
 			if (!bubble.activeSelf)
 				return;

@@ -128,7 +128,7 @@ public class CLevelConfig : MonoBehaviour {
 	#endregion Events
 
 	#region Utilities
-	public int GetUprgadeCountByType(E_UPGRADE_TYPE type)
+	public int GetUpgradeCountByType(E_UPGRADE_TYPE type)
 	{
 		switch (type)
 		{
@@ -144,7 +144,7 @@ public class CLevelConfig : MonoBehaviour {
 		}
 	}
 	
-	public void SetUprgadeCountByType(E_UPGRADE_TYPE type, int value)
+	public void SetUpgradeCountByType(E_UPGRADE_TYPE type, int value)
 	{
 		switch (type)
 		{
@@ -157,6 +157,6 @@ public class CLevelConfig : MonoBehaviour {
 			case E_UPGRADE_TYPE.E_STORAGE_UPGRADE:	storage_upgrade_count = value; break;
 		}
 	}
-	#endregion Uprgads	
+	#endregion Utilities	
 }
 }

@@ -16,7 +16,7 @@ public class CObjectBuildLikeUpgrade : MonoBehaviour
 	void Start ()
 	{		
 		self = gameObject.GetComponent<CUniversalObject>();
-		maxUpgradeLevel = CLevelConfig.Instance.GetUprgadeCountByType(upgradeType);
+		maxUpgradeLevel = CLevelConfig.Instance.GetUpgradeCountByType(upgradeType);
 		reSetButton();
 		upgrade = Resources.Load<AudioClip>("Restore_building");
 	}

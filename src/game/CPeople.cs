@@ -36,7 +36,7 @@ namespace game
 		private bool isRandomMove;
 		public float speed = 0.03f;
 
-		private static float angle = 1f / Mathf.Tan (0.6230826f);
+		private static float depthPerHeight = 1f / Mathf.Tan (0.6230826f);
 
 		protected void Start ()
 		{
@@ -73,7 +73,7 @@ namespace game
 
 		public void setCurrentPosition (Vector3 _position)
 		{
-			_position.z = _position.y * angle;
+			_position.z = _position.y * depthPerHeight;
 			transform.position = _position;
 		}
 
@@ -111,7 +111,7 @@ namespace game
 			} else{
 				next_point_position = NextTargetRoad ();
 			}
-			next_point_position.z += next_point_position.y * angle;
+			next_point_position.z += next_point_position.y * depthPerHeight;
 			if (next_point_position == transform.position) {
 				return;
 			}

@@ -227,7 +227,7 @@ namespace game
 			}
 		}
 		
-		public static void startCartuneSoftPlay(bool isSoft)
+		public static void startCartoonSoftPlay(bool isSoft)
 		{
 			if (!Instance)
 				return;
@@ -235,7 +235,7 @@ namespace game
 			if (Instance.innerAudio.clip == Instance.cartoon_soft &&
 			    Instance.ambient.clip == Instance.cartoon_hard)
 			{
-				setCartuneSoftPlay(isSoft);
+				setCartoonSoftPlay(isSoft);
 				return;
 			}
 			
@@ -248,10 +248,10 @@ namespace game
 			Instance.innerAudio.Play();
 			Instance.ambient.Play();
 			
-			Instance.StartCoroutine(cartuneStart(isSoft));			
+			Instance.StartCoroutine(cartoonStart(isSoft));			
 		}
 		
-		private static IEnumerator cartuneStart(bool isSoft)
+		private static IEnumerator cartoonStart(bool isSoft)
 		{
 			Instance.ambient.volume = 0f;
 			Instance.innerAudio.volume = 0f;
@@ -273,7 +273,7 @@ namespace game
 			
 		}
 		
-		public static void setCartuneSoftPlay(bool isSoft)
+		public static void setCartoonSoftPlay(bool isSoft)
 		{
 			if (!Instance)
 				return;
@@ -281,11 +281,11 @@ namespace game
 			
 			Instance.StopAllCoroutines();
 			
-			if (isSoft) Instance.StartCoroutine(cartuneToSoft());
-			else Instance.StartCoroutine(cartuneToHard());
+			if (isSoft) Instance.StartCoroutine(cartoonToSoft());
+			else Instance.StartCoroutine(cartoonToHard());
 		}
 		
-		private static IEnumerator cartuneToSoft()
+		private static IEnumerator cartoonToSoft()
 		{
 			float t = Instance.innerAudio.volume / musicVolume;
 			while (t<1f)
@@ -302,7 +302,7 @@ namespace game
 
 		}
 		
-		private static IEnumerator cartuneToHard()
+		private static IEnumerator cartoonToHard()
 		{
 			float t = Instance.innerAudio.volume / musicVolume;
 			while (t>0f)

@@ -83,7 +83,7 @@ public class CWaypoins : MonoBehaviour
 	}
 
 	// разделяет на 2 отрезка ребро, добавляя точку не на существующем пути
-	public Point SpleetEdges(Point a, Point b, Vector3 newPointPlace)
+	public Point SplitEdges(Point a, Point b, Vector3 newPointPlace)
 	{
 		//проверить, что отрезок состоит именно из эти двух вершин
 		int list_index = a.childs.FindIndex(x=>x==b);

@@ -68,11 +68,11 @@ namespace game
 
         public bool isWorkerInPanic()
         {
-            isScary &= !isWorkerInSave();
+            isScary &= !isWorkerSafe();
             return isScary;
         }
 
-        public bool isWorkerInSave()
+        public bool isWorkerSafe()
         {
             return StateMashine.GetCurrentAnimatorStateInfo(0).shortNameHash == stateInHome;
         }
@@ -305,7 +305,7 @@ namespace game
             ResourceList income = target.config.getCurrentStage().Incom.Resources;
             CLevelController.Instance.AddHidenResources(income);
             
-            if(income == null || income.isEmpy())
+            if(income == null || income.isEmpty())
             {
                 return false;
             }

@@ -140,7 +140,7 @@ namespace game {
             return res;
         }
 
-        public bool isEmpy() {
+        public bool isEmpty() {
             foreach (var key in Keys)
                 if (isNeedShow(key) && (base[key] != 0))
                     return false;
