@@ -114,8 +114,8 @@ namespace UnityEngine
 	public static class Application
 	{
 		public static string productName = "Program";
-		internal static string dataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".config", "unity3d", "Program");
-		public static string persistentDataPath { get { Directory.CreateDirectory(dataPath); return dataPath; } }
+		internal static string persistentDataFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".config", "unity3d", "Program");
+		public static string persistentDataPath { get { Directory.CreateDirectory(persistentDataFolder); return persistentDataFolder; } }
 		public static void Quit() { PlayerPrefs.Save(); Host.QuitRequested = true; }
 	}
 
