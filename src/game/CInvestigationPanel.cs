@@ -92,14 +92,14 @@ namespace game
             int curBaseRewIndex = 0;
             for (int i = 0; i < ResourceList.BaseResources.Length; i++)
             {
-                var curSprote = ResourceList.BaseResources[i];
-                if (PrefrabInvestigation.NeedRes.ContainsKey(curSprote) == false)
+                var curSprite = ResourceList.BaseResources[i];
+                if (PrefrabInvestigation.NeedRes.ContainsKey(curSprite) == false)
                 {
                     continue;
                 }
-                if (PrefrabInvestigation.NeedRes[curSprote] > 0)
+                if (PrefrabInvestigation.NeedRes[curSprite] > 0)
                 {
-                    BaseResImages[curBaseRewIndex].sprite = curSprote;
+                    BaseResImages[curBaseRewIndex].sprite = curSprite;
                     curBaseRewIndex++;
                 }
             }
@@ -191,15 +191,15 @@ namespace game
             int baseResCount = 0;
             for (; curBaseRewIndex < ResourceList.BaseResources.Length; curBaseRewIndex++)
             {
-                var curSprote = ResourceList.BaseResources[curBaseRewIndex];
-                if (PrefrabInvestigation.NeedRes.ContainsKey(curSprote) == false)
+                var curSprite = ResourceList.BaseResources[curBaseRewIndex];
+                if (PrefrabInvestigation.NeedRes.ContainsKey(curSprite) == false)
                 {
                     continue;
                 }
-                if (PrefrabInvestigation.NeedRes[curSprote] > 0)
+                if (PrefrabInvestigation.NeedRes[curSprite] > 0)
                 {
-                    int curInventoryCount = CLevelController.Instance.getInventoryObjectCount(curSprote);
-                    int needResCount = PrefrabInvestigation.NeedRes[curSprote];
+                    int curInventoryCount = CLevelController.Instance.getInventoryObjectCount(curSprite);
+                    int needResCount = PrefrabInvestigation.NeedRes[curSprite];
                     curInventoryCount = Mathf.Min(curInventoryCount, needResCount);
                     BaseResTexts[baseResCount].text = (curInventoryCount).ToString() +  '/' + needResCount;
                     BaseResTexts[baseResCount].color = curInventoryCount < needResCount ? Color.red : Color.black;
